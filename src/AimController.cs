@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class AimController : MonoBehaviour {
+    public Image AimImage;
+    public GameObject OccurenceBadge;
+    public Text OccurenceNumber;
+
+    
+    // * Public Methods
+    public void Setup (BaseAim aim) {
+        // Sprite is looked up by name in the bundle named in Settings.
+        Sprite sprite = AssetBundlesManager.Get (ScriptableObjectsManager.Settings.AssetBundleName)
+            .LoadAsset<Sprite> (aim.SpriteName);
+        AimImage.sprite = sprite;
+        
+        if (aim.OccurenceNumber > 1) {
+            OccurenceBadge.SetActive (true);
+            OccurenceNumber.text = aim.OccurenceNumber.ToString ();
+        } else {
+            OccurenceBadge.SetActive (false);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A concrete non-generic type, so Unity can serialize it.
+/// </summary>
+[System.Serializable]
+public class IntHolder : GenericHolder<int>
+{
+}
