@@ -1,0 +1,7 @@
+public enum GoalCompletionEnum
+{
+    Unknown,
+    WillFail,
+    WillSucceed,
+    Completed
+}
