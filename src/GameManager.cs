@@ -736,7 +736,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps ids of the swim-out goal if completed and of goals set to WillSucceed; these are saved
+    /// Marks the swim-out goal completed (the hero swam out) and keeps its id and those of goals set to WillSucceed; these are saved
     /// as mission completion and counted in stats. Single throws unless exactly one goal is
     /// swim-out only.
     /// </summary>
@@ -753,6 +753,7 @@ public class GameManager : MonoBehaviour
         var completedGoalsUniqueIds = new List<int>();
 
         var swimOutOnlyGoal = Level.Goals.Single(e => e.IsSwimOutOnly());
+        swimOutOnlyGoal.Setup(GoalCompletionEnum.Completed);
         if (swimOutOnlyGoal.GoalCompletion == GoalCompletionEnum.Completed)
         {
             isSwimOutOnlyGoalCompleted = true;

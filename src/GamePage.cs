@@ -477,7 +477,7 @@ public class GamePage : MonoBehaviour
     void HideInGamePanels()
     {
         _bagPanelController.Hide();
-        _effectiveMolusPanelController.Hide(gameIsOver: false);
+        _effectiveMolusPanelController.Hide(forceClear: false);
         _objectivesButtonPanel.Hide();
 
         _levelNumberCanvas.DOKill();
@@ -1495,7 +1495,7 @@ public class GamePage : MonoBehaviour
 
     public void OnEffectiveMolusRemovedFromHero()
     {
-        _effectiveMolusPanelController.Hide(gameIsOver: true);
+        _effectiveMolusPanelController.Hide(forceClear: true);
     }
 
     public void OnEffectiveMolusUpdate(int lastForXTurns)

@@ -31,7 +31,7 @@ public class GoalController : MonoBehaviour
         var index = 4;
         foreach (var aim in goal.Aims)
         {
-            AimsPanel.GetChild(index).gameObject.GetComponent<AimController>().Setup(aim);
+            AimsPanel.GetChild(index).gameObject.GetComponent<AimController>().Setup((BaseAim)aim);
             index--;
         }
 

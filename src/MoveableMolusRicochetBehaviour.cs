@@ -50,7 +50,7 @@ public class MoveableMolusRicochetBehaviour : MoveableDepopablePoolObjectBehavio
         Vector3 finalPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
         Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(finalPosition, MoveDuration).SetEase(Ease.InOutExpo);
 
-        GameDataHelper.DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
+        DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
         
 
         //Check for end of animation

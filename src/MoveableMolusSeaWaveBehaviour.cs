@@ -89,11 +89,11 @@ public class MoveableMolusSeaWaveBehaviour : MoveablePoolObjectBehaviour
         Vector3 finalPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
         Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(finalPosition, MoveDuration).SetEase(Ease.InOutExpo);
 
-        GameDataHelper.DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-        if (comparison != GameDataHelper.DirectionComparisonEnum.Equal)
+        DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
+        if (comparison != DirectionComparisonEnum.Same)
         {
             float rotateDuration = Rotate90Duration;
-            if (comparison == GameDataHelper.DirectionComparisonEnum.Reverse)
+            if (comparison == DirectionComparisonEnum.Reverse)
             {
                 rotateDuration = Rotate180Duration;
             }

@@ -75,7 +75,7 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour
             if (MoveableController.ForseenCoordinates != null)
             {
                 //Normal movement to a valid position
-                if (MoveableController.ForseenBounceBackFromFrontalCrash == DirectionEnum.None)
+                if (MoveableController.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.None)
                 {
                     yield return StartCoroutine(DoWaitAnimationMoveToForseen(gameView));
 
@@ -173,11 +173,11 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour
 
         // Compared against Item.Direction, which is still the old direction here because it is
         // only updated after this coroutine.
-        GameDataHelper.DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-        if (comparison != GameDataHelper.DirectionComparisonEnum.Equal)
+        DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
+        if (comparison != DirectionComparisonEnum.Same)
         {
             float rotateDuration = Rotate90Duration;
-            if (comparison == GameDataHelper.DirectionComparisonEnum.Reverse)
+            if (comparison == DirectionComparisonEnum.Reverse)
             {
                 rotateDuration = Rotate180Duration;
             }

@@ -163,8 +163,8 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
                 {
                     // Add offset to sprites transform
                     Vector3 localMove0 = new Vector3(MoveableController.OffsetXRearrange, MoveableController.OffsetYRearrange, 0);
-                    Tween moveTween0 = MoveableController.SpritesTransform.DOLocalMove(localMove0, MoveDuration).SetEase(Ease.InOutExpo);
-                    yield return moveTween0.WaitForCompletion();
+                    Tween offsetTween0 = MoveableController.SpritesTransform.DOLocalMove(localMove0, MoveDuration).SetEase(Ease.InOutExpo);
+                    yield return offsetTween0.WaitForCompletion();
                 }
 
                 yield return moveTween.WaitForCompletion();

@@ -30,7 +30,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 			// of moving.
 			if (MoveableController.ForseenCoordinates != null)
 			{
-				if (MoveableController.ForseenBounceBackFromFrontalCrash == BounceBackEnum.None)
+				if (MoveableController.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.None)
 				{
 					yield return StartCoroutine(DoWaitAnimationMoveToForseen(gameView));
 					// Coordinates and direction are written only after the move animation

@@ -135,7 +135,7 @@ public class ObjectBumpEffect : MonoBehaviour
             // Kill with completion returns the object and its shadow to their end state, which
             // after a yoyo is the starting scale.
             _scaleTween.Kill(true);
-            _shadowTween.Kill(true);
+            if (_shadowTween != null) _shadowTween.Kill(true);
             IsPlaying = false;
         }
     }
