@@ -25,7 +25,7 @@ public class NavigationController : MonoBehaviour
 
     #region Init
 
-    private void Awake()
+    private void Start()
     {
         GamePage gamePage = GetComponent<GamePage>();
         if (gamePage != null)
