@@ -1,0 +1,6 @@
+public enum AimStatusUpdateOnTriggerEnum
+{
+    NoUpdate,
+    HasJustSucceed,
+    HasJustFailed
+}

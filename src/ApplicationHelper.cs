@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Scene loading, over SceneManager.
+/// </summary>
+public static class ApplicationHelper
+{
+    public static void LoadScene(string sceneName)
+    {
+        SceneManager.LoadScene(sceneName);
+    }
+
+    public static AsyncOperation LoadSceneAsync(string sceneName)
+    {
+        return SceneManager.LoadSceneAsync(sceneName);
+    }
+}

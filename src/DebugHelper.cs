@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The game's logging, over Debug.
+/// </summary>
+public static class DebugHelper
+{
+    /// <summary>
+    /// Logs a message. Highlighted messages (saves, resets) are set in bold, as Unity's console
+    /// rich text shows them; a context object is named after the message.
+    /// </summary>
+    public static void Log(object message, bool highlight = false, Object context = null)
+    {
+        string text = highlight ? "<b>" + message + "</b>" : message + "";
+        Debug.Log(context != null ? text + " (" + context.name + ")" : text);
+    }
+
+    public static void LogWarning(object message)
+    {
+        Debug.LogWarning(message);
+    }
+
+    public static void LogError(object message)
+    {
+        Debug.LogError(message);
+    }
+
+    public static void LogException(Exception exception)
+    {
+        Debug.LogException(exception);
+    }
+}

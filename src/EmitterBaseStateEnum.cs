@@ -1,0 +1,10 @@
+public enum EmitterBaseStateEnum
+{
+    Stopped,
+    PreparingToEmit,
+    WillEmit,
+    IsEmitting,
+    WaitingForDepop,
+    EmittedIsDepopping,
+    EmittedIsSelfDepopping
+}

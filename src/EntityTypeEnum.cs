@@ -1,0 +1,12 @@
+public enum EntityTypeEnum
+{
+    Decoration,
+    Ground,
+    Water,
+    Portal,
+    Corner,
+    Line,
+    Hero,
+    Swimmer,
+    Object
+}

@@ -1,0 +1,6 @@
+public enum HeroSpecificMolusActivationModeEnum
+{
+    None = 0,
+    ThrowOnTargets,
+    ChangeEquipmentPrefab
+}

@@ -1,0 +1,7 @@
+public enum InputControllerEnum
+{
+    Keyboard,
+    Mouse,
+    Touch,
+    Joystick
+}

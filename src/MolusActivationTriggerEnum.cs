@@ -1,0 +1,6 @@
+public enum MolusActivationTriggerEnum
+{
+    OnEncounterAnyCharacter,
+    OnEncounterHeroOnly,
+    ByPlayerManualActivation
+}

@@ -1,0 +1,4 @@
+public enum ResultEnum
+{
+    Lost
+}

@@ -1,0 +1,5 @@
+public enum WaitingActionTypeEnum
+{
+    MoveHero,
+    ManualMolusActivation
+}

@@ -1,0 +1,14 @@
+// Stand-in for Unity's ILocalUser (see README): the signed-in player of a social platform.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+
+        void Authenticate(Action<bool> callback);
+
+        void Authenticate(Action<bool, string> callback);
+    }
+}
