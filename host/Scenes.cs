@@ -10,7 +10,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// The scene builders the host registers with the SceneManager. A builder makes each root object
@@ -161,6 +160,7 @@ public static class Scenes
         levelButton.ObjectiveFulfilIndicatorPrefab = IndicatorPrefab();
         levelSelectPage.LevelControlPrefab = levelControl;
 
+        WakeLast(page);
         End();
     }
 
@@ -237,9 +237,7 @@ public static class Scenes
         gamePage.AboutPanel = aboutPanel.gameObject;
         gamePage.RatingPanel = RatingPanel(gamePage.OverCanvas, gamePage);
 
-        // The page wakes last, once the panels it reads have woken.
-        _roots.Remove(pageObject);
-        _roots.Add(pageObject);
+        WakeLast(pageObject);
         End();
     }
 
@@ -278,7 +276,8 @@ public static class Scenes
 
         GameObject molusButton = Prefab("MolusButtonPrefab", true);
         BagItemController bagItem = molusButton.AddComponent<BagItemController>();
-        molusButton.AddComponent<Button>();
+        // A slot is clickable only once an item fills it.
+        molusButton.AddComponent<Button>().interactable = false;
         bagItem.BackgroundImageTransform = Ui<Image>(molusButton, "BackgroundImage").transform;
         bagItem.MolusImage = Ui<Image>(molusButton, "MolusImage");
         bagItem.BadgePanel = Ui<CanvasGroup>(molusButton, "BadgePanel").gameObject;
@@ -327,7 +326,9 @@ public static class Scenes
         for (int goalIndex = 1; goalIndex <= 4; goalIndex++)
         {
             GoalController goal = Ui<GoalController>(panel.GoalsPanel.gameObject, "Goal" + goalIndex);
+            // The completion image and the aim badges show once a goal fills the row.
             goal.GoalCompletionImage = Ui<Image>(goal.gameObject, "GoalCompletionImage");
+            goal.GoalCompletionImage.gameObject.SetActive(false);
             goal.CompletedSprite = new Sprite("GoalCompleted");
             goal.UnknownSprite = new Sprite("GoalUnknown");
             goal.WillFailSprite = new Sprite("GoalWillFail");
@@ -339,6 +340,7 @@ public static class Scenes
                 aim.AimImage = Ui<Image>(aim.gameObject, "AimImage");
                 aim.OccurenceBadge = Ui<RectTransform>(aim.gameObject, "OccurenceBadge").gameObject;
                 aim.OccurenceNumber = Ui<Text>(aim.OccurenceBadge, "OccurenceNumber");
+                aim.OccurenceBadge.SetActive(false);
             }
         }
         panel.gameObject.SetActive(false);
@@ -507,6 +509,15 @@ public static class Scenes
             root.SetActive(true);
         }
         _roots.Clear();
+    }
+
+    /// <summary>
+    /// The page wakes after the objects it reads.
+    /// </summary>
+    private static void WakeLast(GameObject root)
+    {
+        _roots.Remove(root);
+        _roots.Add(root);
     }
 
     /// <summary>

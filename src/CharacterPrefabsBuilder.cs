@@ -51,14 +51,14 @@ public static class CharacterPrefabsBuilder
 
         // Three plunging moves on its first turn, two on the next, then it swims one a turn.
         library.NPCPlungerPrefab = CreateNPCPrefab("NPCPlunger", 1, 1, true);
-        MoveableNPCPlungerBehaviour plunger = AddMover<MoveableNPCPlungerBehaviour>(library.NPCPlungerPrefab, 3, PathFindingOnObstacleEnum.Force);
+        MoveableNPCPlungerBehaviour plunger = PrefabLibraryBuilder.AddMover<MoveableNPCPlungerBehaviour>(library.NPCPlungerPrefab, 3, PathFindingOnObstacleEnum.Force);
         PrefabLibraryBuilder.SetSerializedField(plunger, "_ignoreCorners", true);
         PrefabLibraryBuilder.SetSerializedField(plunger, "_onLines", PathFindingOnObstacleEnum.Force);
         library.NPCPlungerPrefab.AddComponent<PathFindingBaseBehaviour>();
 
         // A jump and a bomb on its first turn, then it swims back one move a turn.
         library.NPCBomberBoyPrefab = CreateNPCPrefab("NPCBomberBoy", 1, 1, true);
-        AddMover<MoveableNPCBomberBoyBehaviour>(library.NPCBomberBoyPrefab, 2, PathFindingOnObstacleEnum.Force);
+        PrefabLibraryBuilder.AddMover<MoveableNPCBomberBoyBehaviour>(library.NPCBomberBoyPrefab, 2, PathFindingOnObstacleEnum.Force);
 
         library.NPCStaticPrefab = CreateNPCPrefab("NPCStatic", 0, 0, false);
         library.NPCLiloPrefab = CreateNPCPrefab("NPCLilo", 0, 0, true);
@@ -141,7 +141,7 @@ public static class CharacterPrefabsBuilder
     private static GameObject CreateSwimmerPrefab<TPathFinding>(string name, int threatLevel) where TPathFinding : PathFindingBaseBehaviour
     {
         GameObject prefab = CreateNPCPrefab(name, threatLevel, 0, true);
-        AddMover<MoveableNPCBehaviour>(prefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
+        PrefabLibraryBuilder.AddMover<MoveableNPCBehaviour>(prefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
         SetupPathFinding(prefab.AddComponent<TPathFinding>());
         return prefab;
     }
@@ -156,17 +156,6 @@ public static class CharacterPrefabsBuilder
         emitter.LoopingMode = loopingMode;
 
         return prefab;
-    }
-
-    /// <summary>
-    /// A pool-aware mover; its behaviour out of the pool is a private inspector field.
-    /// </summary>
-    private static TMover AddMover<TMover>(GameObject prefab, int nbMovesPerTurn, PathFindingOnObstacleEnum onOutOfPool) where TMover : MoveableNPCBehaviour
-    {
-        TMover mover = prefab.AddComponent<TMover>();
-        mover.NbMovesPerTurnByDefault = nbMovesPerTurn;
-        PrefabLibraryBuilder.SetSerializedField(mover, "_onOutOfPool", onOutOfPool);
-        return mover;
     }
 
     /// <summary>

@@ -73,24 +73,24 @@ public static class PoolObjectPrefabsBuilder
     private static void BuildMovingMoluses(PrefabLibrarySO library)
     {
         library.MovingMolusFishPrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusFish");
-        AddMover<MoveableMolusFishBehaviour>(library.MovingMolusFishPrefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
+        PrefabLibraryBuilder.AddMover<MoveableMolusFishBehaviour>(library.MovingMolusFishPrefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
         library.MovingMolusFishPrefab.AddComponent<PathFindingBaseBehaviour>();
         library.MovingMolusFishPrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 1;
 
         library.MovingMolusJellyPrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusJelly");
-        AddMover<MoveableMolusJellyfishBehaviour>(library.MovingMolusJellyPrefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
+        PrefabLibraryBuilder.AddMover<MoveableMolusJellyfishBehaviour>(library.MovingMolusJellyPrefab, 1, PathFindingOnObstacleEnum.AttemptNewDirection);
         library.MovingMolusJellyPrefab.AddComponent<PathFindingBaseBehaviour>();
         library.MovingMolusJellyPrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 2;
 
         // The crab walks out of the pool and goes on for NbMovesOutOfPool moves before leaving.
         library.MovingMolusCrabPrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusCrab");
-        AddMover<MoveableMolusCrabBehaviour>(library.MovingMolusCrabPrefab, 1, PathFindingOnObstacleEnum.Force);
+        PrefabLibraryBuilder.AddMover<MoveableMolusCrabBehaviour>(library.MovingMolusCrabPrefab, 1, PathFindingOnObstacleEnum.Force);
         library.MovingMolusCrabPrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 1;
 
         // The wave reads the ground it reaches: it rolls on over wild water for a few moves and
         // leaves on any other ground.
         library.MovingMolusSeaWavePrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusSeaWave");
-        MoveableMolusSeaWaveBehaviour seaWave = AddMover<MoveableMolusSeaWaveBehaviour>(library.MovingMolusSeaWavePrefab, 1, PathFindingOnObstacleEnum.Force);
+        MoveableMolusSeaWaveBehaviour seaWave = PrefabLibraryBuilder.AddMover<MoveableMolusSeaWaveBehaviour>(library.MovingMolusSeaWavePrefab, 1, PathFindingOnObstacleEnum.Force);
         PrefabLibraryBuilder.SetSerializedField(seaWave, "IgnoreGroundType", false);
         PrefabLibraryBuilder.SetSerializedField(seaWave, "_onRaisedGround", PathFindingOnObstacleEnum.Force);
         PrefabLibraryBuilder.SetSerializedField(seaWave, "_onWildWaterGround", PathFindingOnObstacleEnum.Force);
@@ -98,27 +98,27 @@ public static class PoolObjectPrefabsBuilder
         AddXMovesPerTurnEffect(library.MovingMolusSeaWavePrefab, 2, 1);
 
         library.MovingMolusDraughtPrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusDraught");
-        AddMover<MoveableMolusDraughtBehaviour>(library.MovingMolusDraughtPrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 4;
+        PrefabLibraryBuilder.AddMover<MoveableMolusDraughtBehaviour>(library.MovingMolusDraughtPrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 4;
         AddXMovesPerTurnEffect(library.MovingMolusDraughtPrefab, 2, 1);
 
         // Three hops on the first turn, two on the next, then one: six at most.
         library.MovingMolusRicochetStonePrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusRicochetStone");
-        AddMover<MoveableMolusRicochetBehaviour>(library.MovingMolusRicochetStonePrefab, 3, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 6;
+        PrefabLibraryBuilder.AddMover<MoveableMolusRicochetBehaviour>(library.MovingMolusRicochetStonePrefab, 3, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 6;
         library.MovingMolusRicochetStonePrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 1;
 
         // One round of its path, then it is gone.
         library.MovingMolusBoomerangPrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MovingMolusBoomerang");
-        AddMover<MoveableMolusBoomerangBehaviour>(library.MovingMolusBoomerangPrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 13;
+        PrefabLibraryBuilder.AddMover<MoveableMolusBoomerangBehaviour>(library.MovingMolusBoomerangPrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 13;
         library.MovingMolusBoomerangPrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 1;
 
         // After its three moves the hook stays as a molus that the hero can pick up and throw.
         library.MovingMolusHookPrefab = CreateMovingMolusPrefab<MolusHookBehaviour>("MovingMolusHook");
-        AddMover<MoveableMolusHookBehaviour>(library.MovingMolusHookPrefab, 3, PathFindingOnObstacleEnum.Force);
+        PrefabLibraryBuilder.AddMover<MoveableMolusHookBehaviour>(library.MovingMolusHookPrefab, 3, PathFindingOnObstacleEnum.Force);
         library.MovingMolusHookPrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 2;
 
         // The bomber boy's splash sends a wave forward and to each side, for two moves.
         library.MomoBomberBoyWavePrefab = CreateMovingMolusPrefab<MolusBaseBehaviour>("MomoBomberBoyWave");
-        AddMover<MoveableDepopablePoolObjectBehaviour>(library.MomoBomberBoyWavePrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 2;
+        PrefabLibraryBuilder.AddMover<MoveableDepopablePoolObjectBehaviour>(library.MomoBomberBoyWavePrefab, 1, PathFindingOnObstacleEnum.Force).DepopAfterXMoves = 2;
         library.MomoBomberBoyWavePrefab.AddComponent<MolusEffectFreezeBehaviour>().LastForXTurns = 1;
     }
 
@@ -186,17 +186,6 @@ public static class PoolObjectPrefabsBuilder
         MolusEffectXMovesPerTurnBehaviour effect = prefab.AddComponent<MolusEffectXMovesPerTurnBehaviour>();
         effect.NbMovesPerTurn = nbMovesPerTurn;
         effect.LastForXTurns = lastForXTurns;
-    }
-
-    /// <summary>
-    /// A pool-aware mover; its behaviour out of the pool is a private inspector field.
-    /// </summary>
-    private static TMover AddMover<TMover>(GameObject prefab, int nbMovesPerTurn, PathFindingOnObstacleEnum onOutOfPool) where TMover : MoveablePoolObjectBehaviour
-    {
-        TMover mover = prefab.AddComponent<TMover>();
-        mover.NbMovesPerTurnByDefault = nbMovesPerTurn;
-        PrefabLibraryBuilder.SetSerializedField(mover, "_onOutOfPool", onOutOfPool);
-        return mover;
     }
 
     #endregion

@@ -18,12 +18,18 @@ namespace DG.Tweening
 
         public static void Pause(this Tween t)
         {
-            t.IsPlaying = false;
+            if (t != null)
+            {
+                t.IsPlaying = false;
+            }
         }
 
         public static void Play(this Tween t)
         {
-            t.IsPlaying = true;
+            if (t != null)
+            {
+                t.IsPlaying = true;
+            }
         }
 
         /// <summary>Back to the start (delay included) and playing again.</summary>
