@@ -45,7 +45,7 @@ public static class Program
         }
     }
 
-    private static void Run(string command)
+    public static void Run(string command)
     {
         if (command.Length == 0)
         {

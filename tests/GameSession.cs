@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Starts the game as the host does (loading scene, then frames) in a save folder of its own, and
+/// plays host commands, for the jobs' tests.
+/// </summary>
+public static class GameSession
+{
+    /// <summary>Starts from the loading scene; a null folder is a new player.</summary>
+    public static string Start(string persistentDataPath = null)
+    {
+        Engine.Reset();
+        string path = persistentDataPath ?? Directory.CreateTempSubdirectory("game-test").FullName;
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+        Scenes.RegisterAll();
+        SceneManager.LoadScene("LoadingScene");
+        Engine.RunSeconds(1f);
+        return path;
+    }
+
+    /// <summary>Host commands, one after the other.</summary>
+    public static void Play(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Program.Run(command);
+        }
+    }
+
+    public static string SceneName => SceneManager.GetActiveScene().name;
+
+    /// <summary>The text of the active Text on the object of that name, or null.</summary>
+    public static string TextOf(string name)
+    {
+        Text text = Engine.RootGameObjects()
+            .SelectMany(root => root.GetComponentsInChildren<Text>())
+            .FirstOrDefault(t => t.gameObject.name == name);
+        return text == null ? null : text.text;
+    }
+
+    /// <summary>The first live component of that type.</summary>
+    public static T Find<T>() where T : Component
+    {
+        return Engine.RootGameObjects().Select(root => root.GetComponentInChildren<T>(true)).FirstOrDefault(c => c != null);
+    }
+}
