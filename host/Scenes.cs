@@ -139,6 +139,10 @@ public static class Scenes
         levelSelectPage.AchievementsButton = UiButton(canvas, "AchievementsButton", levelSelectPage.AchievementsButtonClickHandler);
         UiButton(canvas, "SettingsButton", levelSelectPage.SettingsButtonClickHandler);
         levelSelectPage.FullProductPageButton = UiButton(canvas, "FullProductPageButton", levelSelectPage.OnFullProductPageButtonClicked);
+        // The button's slideshow of pictures from the full game.
+        FullProductButtonController fullProductButton = levelSelectPage.FullProductPageButton.AddComponent<FullProductButtonController>();
+        fullProductButton.SlideshowImage = Ui<Image>(levelSelectPage.FullProductPageButton, "SlideshowImage");
+        fullProductButton.Sprites = new[] { new Sprite("FullProductSlide1"), new Sprite("FullProductSlide2"), new Sprite("FullProductSlide3") };
         levelSelectPage.ObjectivesCounterPanel = Ui<CanvasGroup>(canvas, "ObjectivesCounterPanel").gameObject;
         levelSelectPage.ObjectivesCounterText = Ui<Text>(levelSelectPage.ObjectivesCounterPanel, "ObjectivesCounterText");
         levelSelectPage.LoadingOverImage = Ui<Image>(canvas, "LoadingOverImage");
@@ -176,7 +180,12 @@ public static class Scenes
 
         GameObject gameZone = Root("GameZone");
         GameObject background = Root("Background");
-        background.AddComponent<SpriteRenderer>().sprite = new Sprite("Background");
+        SpriteRenderer backgroundRenderer = background.AddComponent<SpriteRenderer>();
+        backgroundRenderer.sprite = new Sprite("Background");
+        // The day and night cycle darkens the background through its material.
+        backgroundRenderer.sharedMaterial = new Material(Shader.Find("Custom/DayNight")) { name = "DayNight" };
+        background.AddComponent<DayNightEffect>().DayNightMaterial = backgroundRenderer.sharedMaterial;
+        WeatherManager(Root("WeatherManager"));
         GameObject loadingBackground = Root("LoadingBackground");
         loadingBackground.AddComponent<SpriteRenderer>().sprite = new Sprite("LoadingBackground");
 
@@ -239,6 +248,17 @@ public static class Scenes
 
         WakeLast(pageObject);
         End();
+    }
+
+    /// <summary>
+    /// The weather of river and sea levels: its wind and sand particle systems, emission off until a
+    /// roll turns it on.
+    /// </summary>
+    private static void WeatherManager(GameObject weather)
+    {
+        WeatherManager weatherManager = weather.AddComponent<WeatherManager>();
+        weatherManager.WindParticleSystem = Child(weather, "WindParticleSystem").AddComponent<ParticleSystem>();
+        weatherManager.SandParticleSystem = Child(weather, "SandParticleSystem").AddComponent<ParticleSystem>();
     }
 
     /// <summary>
