@@ -81,7 +81,7 @@ public static class Scenes
         GameObject page = Root("LoadingPage");
         LoadingPage loadingPage = page.AddComponent<LoadingPage>();
         loadingPage.GlobalControllers = globalControllers;
-        Set(loadingPage, "_xboxPressAButtonImage", Ui<Image>(page, "XboxPressAButtonImage").gameObject);
+        PrefabLibraryBuilder.SetSerializedField(loadingPage, "_xboxPressAButtonImage", Ui<Image>(page, "XboxPressAButtonImage").gameObject);
 
         End();
     }
@@ -494,23 +494,6 @@ public static class Scenes
     #endregion
 
     #region Building helpers
-
-    /// <summary>
-    /// Sets a field as the inspector does, private [SerializeField] ones included.
-    /// </summary>
-    public static void Set(object target, string fieldName, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, fieldName);
-    }
 
     private static void Begin()
     {
