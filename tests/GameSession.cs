@@ -15,6 +15,9 @@ public static class GameSession
     public static string Start(string persistentDataPath = null)
     {
         Engine.Reset();
+        // The level picked so far is static: back to a new process's values.
+        UserDataManager.CurrentChapter = 1;
+        UserDataManager.CurrentLevel = 1;
         string path = persistentDataPath ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
         Scenes.RegisterAll();

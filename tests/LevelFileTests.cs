@@ -41,12 +41,14 @@ public class LevelFileTests
     }
 
     /// <summary>
-    /// The game started (data and level table loaded), then the level file read as the game
-    /// manager reads it, before the loading page moves on.
+    /// The game started (data and level table loaded), then the level picked as navigation picks it
+    /// and its file read as the game manager reads it, before the loading page moves on.
     /// </summary>
     private static TmxController StartAndReadLevelFile(int chapter, int levelNb)
     {
         GameSession.Start();
+        UserDataManager.CurrentChapter = chapter;
+        UserDataManager.CurrentLevel = levelNb;
         TmxController tmxController = GameSession.Find<TmxController>();
         tmxController.StartCoroutine(tmxController.DoWaitLoadTmxMap(chapter, levelNb));
         Engine.RunFrame();
