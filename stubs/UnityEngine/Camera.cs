@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float _orthographicSize = 5f;
-        [SerializeField] private bool _orthographic = true;
         [SerializeField] private DepthTextureMode _depthTextureMode;
 
         /// <summary>The first active, enabled camera on an object tagged "MainCamera".</summary>
@@ -31,12 +30,6 @@ namespace UnityEngine
         {
             get => _orthographicSize;
             set => _orthographicSize = value;
-        }
-
-        public bool orthographic
-        {
-            get => _orthographic;
-            set => _orthographic = value;
         }
 
         public DepthTextureMode depthTextureMode

@@ -7,8 +7,6 @@ namespace UnityEngine
         [SerializeField] private bool _emissionEnabled = true;
         [SerializeField] private float _rateOverTime = 10f;
 
-        public bool isPlaying => _isPlaying;
-
         /// <summary>A view on this system's emission settings: setting its members changes the system.</summary>
         public EmissionModule emission => new EmissionModule(this);
 
