@@ -1,23 +1,21 @@
-// Stand-in for Unity's ParticleSystem (see README): no particles, only the play state and emission settings.
+// Stand-in for Unity's ParticleSystem (see README): no particles, only the emission settings.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        [SerializeField] private bool _isPlaying = true;
         [SerializeField] private bool _emissionEnabled = true;
         [SerializeField] private float _rateOverTime = 10f;
 
         /// <summary>A view on this system's emission settings: setting its members changes the system.</summary>
         public EmissionModule emission => new EmissionModule(this);
 
+        /// <summary>No particles are emitted here.</summary>
         public void Play()
         {
-            _isPlaying = true;
         }
 
         public void Stop()
         {
-            _isPlaying = false;
         }
 
         public struct EmissionModule
