@@ -31,10 +31,7 @@ public abstract class AbstractBasePopVisualBehaviour : MonoBehaviour
         KillTweens();
         for (var i = 0; i < _spriteRenderers.Length; i++)
         {
-            if (_spriteRenderers[i] != null)
-            {
-                _spriteRenderers[i].SetAlpha(_shownAlphas[i]);
-            }
+            _spriteRenderers[i].SetAlpha(_shownAlphas[i]);
         }
     }
 
@@ -47,11 +44,8 @@ public abstract class AbstractBasePopVisualBehaviour : MonoBehaviour
         float duration = ScriptableObjectsManager.Settings.ChangePoolCameraMovementDuration / 2f;
         for (var i = 0; i < _spriteRenderers.Length; i++)
         {
-            if (_spriteRenderers[i] != null)
-            {
-                _spriteRenderers[i].SetAlpha(0f);
-                _tweens.Add(_spriteRenderers[i].DOFade(_shownAlphas[i], duration));
-            }
+            _spriteRenderers[i].SetAlpha(0f);
+            _tweens.Add(_spriteRenderers[i].DOFade(_shownAlphas[i], duration));
         }
     }
 
@@ -68,10 +62,7 @@ public abstract class AbstractBasePopVisualBehaviour : MonoBehaviour
         KillTweens();
         for (var i = 0; i < _spriteRenderers.Length; i++)
         {
-            if (_spriteRenderers[i] != null)
-            {
-                _tweens.Add(_spriteRenderers[i].DOFade(0f, duration));
-            }
+            _tweens.Add(_spriteRenderers[i].DOFade(0f, duration));
         }
     }
 

@@ -49,15 +49,7 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
     {
         base.SetupComponents(preserveExistingValues);
 
-        _mainSpriteRenderer = _itemGameObject.SafeGetComponent<SpriteRenderer>(false);
-        if (_mainSpriteRenderer == null)
-        {
-            SpriteRenderer[] spriteRenderers = _itemGameObject.GetComponentsInChildren<SpriteRenderer>();
-            if (spriteRenderers.Length > 0)
-            {
-                _mainSpriteRenderer = spriteRenderers[0];
-            }
-        }
+        _mainSpriteRenderer = _itemGameObject.SafeGetComponent<SpriteRenderer>(true);
 
         _waterShadesController = _itemGameObject.SafeGetComponent<WaterShadesController>(false);
         if (_waterShadesController != null)
@@ -74,7 +66,13 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
 
     //Called at the end of a turn, after the count-downs
     public event System.EventHandler OnTurnEndedEvent;
-    protected void RaiseOnTurnEnded() { if (OnTurnEndedEvent != null) OnTurnEndedEvent(this, new System.EventArgs()); }
+    private void RaiseOnTurnEnded()
+    {
+        if (OnTurnEndedEvent != null)
+        {
+            OnTurnEndedEvent(this, new System.EventArgs());
+        }
+    }
 
     /// <summary>
     /// Counts the skipped turns down, then the molus skip offset, then the active effect (removed

@@ -9,12 +9,11 @@ public static class DebugHelper
 {
     /// <summary>
     /// Logs a message. Highlighted messages (saves, resets) are set in bold, as Unity's console
-    /// rich text shows them; a context object is named after the message.
+    /// rich text shows them.
     /// </summary>
     public static void Log(object message, bool highlight = false, Object context = null)
     {
-        string text = highlight ? "<b>" + message + "</b>" : message + "";
-        Debug.Log(context != null ? text + " (" + context.name + ")" : text);
+        Debug.Log(highlight ? "<b>" + message + "</b>" : message);
     }
 
     public static void LogWarning(object message)

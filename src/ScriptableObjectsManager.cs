@@ -37,7 +37,7 @@ public static class ScriptableObjectsManager
             Effects = CreateEffects();
         }
 
-        if (PrefabLibrary == null || !PrefabLibraryBuilder.IsBuilt)
+        if (!PrefabLibraryBuilder.IsBuilt)
         {
             PrefabLibrary = PrefabLibraryBuilder.Build(Effects);
         }

@@ -18,22 +18,16 @@ public class SelectableTileController : MonoBehaviour
         Coord = coord;
         transform.position = GameDataHelper.GetPositionFromTileCoordinates(coord);
 
-        SpriteRenderer spriteRenderer = gameObject.SafeGetComponent<SpriteRenderer>(false);
-        if (spriteRenderer != null)
-        {
-            Color color = ScriptableObjectsManager.Settings.HighlightSelectableTileColor;
-            spriteRenderer.color = new Color(color.r, color.g, color.b, 0f);
-            spriteRenderer.DOFade(color.a, 0.3f);
-        }
+        SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+        Color color = ScriptableObjectsManager.Settings.HighlightSelectableTileColor;
+        spriteRenderer.color = new Color(color.r, color.g, color.b, 0f);
+        spriteRenderer.DOFade(color.a, 0.3f);
     }
 
     public IEnumerator DOWaitHide()
     {
-        SpriteRenderer spriteRenderer = gameObject.SafeGetComponent<SpriteRenderer>(false);
-        if (spriteRenderer != null)
-        {
-            spriteRenderer.DOKill();
-            yield return spriteRenderer.DOFade(0f, 0.2f).WaitForCompletion();
-        }
+        SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+        spriteRenderer.DOKill();
+        yield return spriteRenderer.DOFade(0f, 0.2f).WaitForCompletion();
     }
 }

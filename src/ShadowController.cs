@@ -29,10 +29,7 @@ public class ShadowController : MonoBehaviour
 
     public void RegisterShadow(SpriteShadow shadow)
     {
-        if (!_shadows.Contains(shadow))
-        {
-            _shadows.Add(shadow);
-        }
+        _shadows.Add(shadow);
     }
 
     public void UnregisterShadow(SpriteShadow shadow)
