@@ -81,7 +81,6 @@ public static class Scenes
         GameObject page = Root("LoadingPage");
         LoadingPage loadingPage = page.AddComponent<LoadingPage>();
         loadingPage.GlobalControllers = globalControllers;
-        PrefabLibraryBuilder.SetSerializedField(loadingPage, "_xboxPressAButtonImage", Ui<Image>(page, "XboxPressAButtonImage").gameObject);
 
         End();
     }
@@ -153,7 +152,6 @@ public static class Scenes
         levelSelectPage.InputManagerPrefab = InputManagerPrefab();
         GameObject levelControl = Prefab("LevelControlPrefab", true);
         LevelButtonController levelButton = levelControl.AddComponent<LevelButtonController>();
-        levelControl.AddComponent<Image>();
         levelControl.AddComponent<Button>();
         levelControl.AddComponent<CanvasGroup>();
         levelControl.AddComponent<Animator>();
@@ -439,8 +437,6 @@ public static class Scenes
         aboutPanel = Ui<AboutPanel>(overCanvas, "AboutPanel");
         aboutPanel.gameObject.AddComponent<CanvasGroup>();
         aboutPanel.BackgroundButton = UiButton(aboutPanel.gameObject, "AboutBackgroundButton", aboutPanel.Hide);
-        aboutPanel.TitleText = Ui<Text>(aboutPanel.gameObject, "TitleText");
-        aboutPanel.TitleText.text = "About";
         aboutPanel.VersionText = Ui<Text>(aboutPanel.gameObject, "VersionText");
         aboutPanel.PublisherLogo = Ui<Image>(aboutPanel.gameObject, "PublisherLogo").gameObject;
         aboutPanel.ThanksText = Ui<Text>(aboutPanel.gameObject, "ThanksText").gameObject;

@@ -1,5 +1,5 @@
-// Stand-in for Rewired's Player (Rewired): answers button and axis queries from the actions the host presses
-// through ReInput.PressAction / ReInput.SetAxis.
+// Stand-in for Rewired's Player (Rewired): answers button queries from the actions the host presses
+// through ReInput.PressAction; no joystick, so axes rest at 0.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,7 +11,6 @@ namespace Rewired
         private const float LongPressTime = 1f;
 
         private readonly Dictionary<string, ButtonState> _buttons = new Dictionary<string, ButtonState>();
-        private readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
         internal Player()
         {
@@ -39,9 +38,10 @@ namespace Rewired
                 && Time.unscaledTime - state.PressTime >= LongPressTime;
         }
 
+        /// <summary>No joystick here: every axis rests at 0.</summary>
         public float GetAxis(string actionName)
         {
-            return _axes.TryGetValue(actionName, out float value) ? value : 0f;
+            return 0f;
         }
 
         internal void Press(string actionName)
@@ -56,12 +56,7 @@ namespace Rewired
             state.PressTime = Time.unscaledTime;
         }
 
-        internal void SetAxis(string actionName, float value)
-        {
-            _axes[actionName] = value;
-        }
-
-        /// <summary>End of frame: a press turns into a release for the next frame, a release and axis values end.</summary>
+        /// <summary>End of frame: a press turns into a release for the next frame, a release ends.</summary>
         internal void EndFrame()
         {
             foreach (ButtonState state in _buttons.Values)
@@ -74,7 +69,6 @@ namespace Rewired
                     state.Up = true;
                 }
             }
-            _axes.Clear();
         }
 
         public sealed class ControllerHelper

@@ -1,5 +1,5 @@
-// Stand-in for Rewired's ReInput (Rewired): gives the players; PressAction and SetAxis are host-only entries
-// (not Rewired members) through which the host feeds actions to player 0.
+// Stand-in for Rewired's ReInput (Rewired): gives the players; PressAction is a host-only entry
+// (not a Rewired member) through which the host feeds actions to player 0.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,12 +26,6 @@ namespace Rewired
         public static void PressAction(string action)
         {
             _players.GetPlayer(0).Press(action);
-        }
-
-        /// <summary>Host-only entry: gives an axis action of player 0 a value for the coming frame.</summary>
-        public static void SetAxis(string action, float value)
-        {
-            _players.GetPlayer(0).SetAxis(action, value);
         }
 
         public sealed class PlayerHelper

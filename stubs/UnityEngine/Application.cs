@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         private static string _streamingAssetsPath;
 
-        public static bool isEditor => false;
-
         public static bool isMobilePlatform => false;
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;

@@ -12,14 +12,11 @@ namespace UnityEngine
         /// <summary>0.9 once loaded in the background; 1 when the scene is active.</summary>
         public float progress { get; internal set; }
 
-        public bool isDone
+        /// <summary>The scene is active: done, progress 1.</summary>
+        internal void SetDone()
         {
-            get => _isDone;
-            internal set
-            {
-                _isDone = value;
-                progress = 1f;
-            }
+            _isDone = true;
+            progress = 1f;
         }
 
         public bool allowSceneActivation { get; set; } = true;

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public struct Bounds
     {
+        /// <summary>Only the size is kept: nothing reads the centre.</summary>
         public Bounds(Vector3 center, Vector3 size)
         {
-            this.center = center;
             this.size = size;
         }
-
-        public Vector3 center { get; set; }
 
         public Vector3 size { get; set; }
     }

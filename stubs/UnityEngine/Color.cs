@@ -26,10 +26,6 @@ namespace UnityEngine
 
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 
-        public static bool operator ==(Color x, Color y) => x.Equals(y);
-
-        public static bool operator !=(Color x, Color y) => !x.Equals(y);
-
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
 
         public override bool Equals(object other) => other is Color c && Equals(c);

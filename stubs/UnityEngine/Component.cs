@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component (see README): something attached to a GameObject; the engine's message hooks live here.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -22,11 +20,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => GameObjectField.GetComponent<T>();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GameObjectField.GetComponentInChildren<T>(includeInactive);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GameObjectField.GetComponentsInChildren<T>(includeInactive);
-
-        public void GetComponents<T>(List<T> results) => GameObjectField.GetComponents(results);
 
         #region Engine hooks
 

@@ -1,18 +1,8 @@
 // Stand-in for Unity's CustomYieldInstruction (see README): a wait that lasts while keepWaiting is true.
-using System.Collections;
-
 namespace UnityEngine
 {
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public void Reset()
-        {
-        }
     }
 }

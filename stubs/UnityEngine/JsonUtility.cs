@@ -10,18 +10,15 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        private static readonly JsonSerializerOptions _options = CreateOptions(false);
-        private static readonly JsonSerializerOptions _prettyOptions = CreateOptions(true);
+        private static readonly JsonSerializerOptions _options = CreateOptions();
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null)
             {
                 return "";
             }
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? _prettyOptions : _options);
+            return JsonSerializer.Serialize(obj, obj.GetType(), _options);
         }
 
         public static T FromJson<T>(string json)
@@ -29,13 +26,12 @@ namespace UnityEngine
             return JsonSerializer.Deserialize<T>(json, _options);
         }
 
-        private static JsonSerializerOptions CreateOptions(bool indented)
+        private static JsonSerializerOptions CreateOptions()
         {
             var resolver = new DefaultJsonTypeInfoResolver();
             resolver.Modifiers.Add(UseUnityFields);
             return new JsonSerializerOptions
             {
-                WriteIndented = indented,
                 NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
                 TypeInfoResolver = resolver
             };

@@ -1,5 +1,4 @@
-// Stand-in for Unity's Object (see README): names, Unity's "destroyed equals null", Instantiate, Destroy and the object searches.
-using System;
+// Stand-in for Unity's Object (see README): names, Unity's "destroyed equals null", Instantiate and Destroy.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -62,11 +61,6 @@ namespace UnityEngine
         #endregion
 
         #region Instantiate
-
-        public static Object Instantiate(Object original) => ObjectCloner.Clone(original, null, false, false);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            ObjectCloner.Clone(original, parent, true, instantiateInWorldSpace);
 
         public static T Instantiate<T>(T original) where T : Object => (T)ObjectCloner.Clone(original, null, false, false);
 
@@ -132,34 +126,6 @@ namespace UnityEngine
             {
                 go.KeptOnLoad = true;
             }
-        }
-
-        #endregion
-
-        #region Find
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        /// <summary>The first such component on an active object (or the first active GameObject when asked for GameObject).</summary>
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in GameObject.AllGameObjects())
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    return go;
-                }
-                Component component = go.GetComponent(type);
-                if (component != null)
-                {
-                    return component;
-                }
-            }
-            return null;
         }
 
         #endregion

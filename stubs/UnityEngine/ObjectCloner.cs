@@ -8,9 +8,11 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     /// <summary>
-    /// Clones a GameObject hierarchy (or the hierarchy of a component's object): game scripts get their public and
-    /// [SerializeField] fields copied, stand-in components of this assembly all their own fields. Every reference to an
-    /// object, transform or component inside the original points at its clone; [Serializable] class values are copied.
+    /// Clones a GameObject hierarchy (or the hierarchy of a component's object): every component, game script or one of
+    /// Unity's own, gets its public and [SerializeField] fields copied (runtime state such as event listeners added in
+    /// code or a renderer's property block is not). Every reference to an object, transform or component inside the
+    /// original points at its clone; [Serializable] class values are copied. Unity's own data objects (not components)
+    /// are copied whole.
     /// </summary>
     internal static class ObjectCloner
     {
@@ -135,7 +137,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (t.Assembly == _engineAssembly)
+                    if (t.Assembly == _engineAssembly && !typeof(Component).IsAssignableFrom(t))
                     {
                         fields.Add(field);
                     }

@@ -10,10 +10,6 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
 
         /// <summary>No particles are emitted here.</summary>
-        public void Play()
-        {
-        }
-
         public void Stop()
         {
         }

@@ -18,45 +18,20 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
 
-        public Vector3 point { get; internal set; }
-
-        public float distance { get; internal set; }
-
         public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component
     {
-        [SerializeField] private bool _enabled = true;
-
-        public bool enabled
-        {
-            get => _enabled;
-            set => _enabled = value;
-        }
-
         /// <summary>Distance along the ray to where it enters this collider, or -1 when it misses.</summary>
         internal virtual float Intersect(Ray ray) => -1f;
     }
 
     public class BoxCollider : Collider
     {
-        [SerializeField] private Vector3 _center;
         [SerializeField] private Vector3 _size = new Vector3(1f, 1f, 1f);
 
-        public Vector3 center
-        {
-            get => _center;
-            set => _center = value;
-        }
-
-        public Vector3 size
-        {
-            get => _size;
-            set => _size = value;
-        }
-
-        /// <summary>Slab test against the box in world space (scaled by the hierarchy, rotation ignored).</summary>
+        /// <summary>Slab test against the box centred on the object in world space (scaled by the hierarchy, rotation ignored).</summary>
         internal override float Intersect(Ray ray)
         {
             Vector3 scale = new Vector3(1f, 1f, 1f);
@@ -66,7 +41,7 @@ namespace UnityEngine
                 scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
             }
             Vector3 position = transform.position;
-            float[] centers = { position.x + _center.x * scale.x, position.y + _center.y * scale.y, position.z + _center.z * scale.z };
+            float[] centers = { position.x, position.y, position.z };
             float[] halves = { System.Math.Abs(_size.x * scale.x) / 2f, System.Math.Abs(_size.y * scale.y) / 2f, System.Math.Abs(_size.z * scale.z) / 2f };
             float[] origins = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] directions = { ray.direction.x, ray.direction.y, ray.direction.z };
@@ -102,7 +77,7 @@ namespace UnityEngine
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
 
-        /// <summary>The nearest active, enabled collider that the ray enters within maxDistance.</summary>
+        /// <summary>The nearest active collider that the ray enters within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
@@ -111,7 +86,7 @@ namespace UnityEngine
             {
                 foreach (Collider collider in root.GetComponentsInChildren<Collider>())
                 {
-                    if (!collider.enabled || !collider.gameObject.activeInHierarchy)
+                    if (!collider.gameObject.activeInHierarchy)
                     {
                         continue;
                     }
@@ -120,8 +95,6 @@ namespace UnityEngine
                     {
                         best = distance;
                         hitInfo.collider = collider;
-                        hitInfo.distance = distance;
-                        hitInfo.point = ray.origin + ray.direction * distance;
                     }
                 }
             }

@@ -7,46 +7,17 @@ namespace UnityEngine
     {
         private static readonly List<string> _sortingLayers = new List<string> { "Default" };
 
-        [SerializeField] private bool _enabled = true;
         [SerializeField] private Material _sharedMaterial;
         [SerializeField] private int _sortingOrder;
         [SerializeField] private int _sortingLayerID;
-        private bool _ownsMaterial;
-        private readonly MaterialPropertyBlock _propertyBlock = new MaterialPropertyBlock();
 
-        public bool enabled
-        {
-            get => _enabled;
-            set => _enabled = value;
-        }
+        /// <summary>Not serialized, as in Unity: a clone starts with an empty block of its own.</summary>
+        private readonly MaterialPropertyBlock _propertyBlock = new MaterialPropertyBlock();
 
         public Material sharedMaterial
         {
             get => _sharedMaterial;
-            set
-            {
-                _sharedMaterial = value;
-                _ownsMaterial = false;
-            }
-        }
-
-        /// <summary>This renderer's own copy of the shared material, made on first use.</summary>
-        public Material material
-        {
-            get
-            {
-                if (!_ownsMaterial && _sharedMaterial != null)
-                {
-                    _sharedMaterial = new Material(_sharedMaterial);
-                    _ownsMaterial = true;
-                }
-                return _sharedMaterial;
-            }
-            set
-            {
-                _sharedMaterial = value;
-                _ownsMaterial = true;
-            }
+            set => _sharedMaterial = value;
         }
 
         public int sortingOrder

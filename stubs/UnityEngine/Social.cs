@@ -10,11 +10,7 @@ namespace UnityEngine
 
         private sealed class OfflineUser : ILocalUser
         {
-            public bool authenticated => false;
-
             public void Authenticate(Action<bool> callback) => callback(false);
-
-            public void Authenticate(Action<bool, string> callback) => callback(false, "No social platform here.");
         }
     }
 }

@@ -7,13 +7,14 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction
     {
+        private readonly byte[] _bytes;
+
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring("file://".Length) : url;
             try
             {
-                bytes = File.ReadAllBytes(path);
+                _bytes = File.ReadAllBytes(path);
             }
             catch (Exception e)
             {
@@ -21,15 +22,9 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
-
-        public byte[] bytes { get; }
-
-        public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
+        public string text => _bytes == null ? "" : Encoding.UTF8.GetString(_bytes);
 
         public string error { get; }
-
-        public bool isDone => true;
 
         public override bool keepWaiting => false;
     }

@@ -7,21 +7,16 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        private static readonly List<string> _names = new List<string>();
         private static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
         private static readonly List<(string Name, AsyncOperation Operation)> _pending = new List<(string, AsyncOperation)>();
         private static Scene _active;
 
         /// <summary>
         /// Host-only, not a Unity member: registers the code that builds a scene's objects under that
-        /// scene name (its build index is the registration order).
+        /// scene name.
         /// </summary>
         public static void RegisterScene(string name, Action build)
         {
-            if (!_builders.ContainsKey(name))
-            {
-                _names.Add(name);
-            }
             _builders[name] = build;
         }
 
@@ -74,7 +69,7 @@ namespace UnityEngine.SceneManagement
                 }
                 _pending.RemoveAt(0);
                 Load(name);
-                operation.isDone = true;
+                operation.SetDone();
             }
         }
 
@@ -87,21 +82,18 @@ namespace UnityEngine.SceneManagement
                     Object.DestroyImmediate(root);
                 }
             }
-            _active = new Scene(name, _names.IndexOf(name));
+            _active = new Scene(name);
             _builders[name]();
         }
     }
 
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-
-        public int buildIndex { get; }
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-
         void Authenticate(Action<bool> callback);
-
-        void Authenticate(Action<bool, string> callback);
     }
 }
