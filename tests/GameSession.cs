@@ -35,6 +35,23 @@ public static class GameSession
         }
     }
 
+    /// <summary>Host commands, returning what the game wrote to standard output meanwhile.</summary>
+    public static string PlayAndLog(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Play(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     public static string SceneName => SceneManager.GetActiveScene().name;
 
     /// <summary>The text of the active Text on the object of that name, or null.</summary>

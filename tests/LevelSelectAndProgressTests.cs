@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -67,17 +66,7 @@ public class LevelSelectAndProgressTests
         GameSession.Start();
         GameSession.Play("wait 6", "L", "wait 1");
 
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            GameSession.Play("click FullProductPageButton");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("OpenURL: http://store.steampowered.com/app/662200/", output.ToString());
+        string log = GameSession.PlayAndLog("click FullProductPageButton");
+        Assert.Contains("OpenURL: http://store.steampowered.com/app/662200/", log);
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -65,18 +63,8 @@ public class WinAndSettingsTests
         GameSession.Play("wait 6", "L", "wait 2", "click NextButton", "Space", "wait 6",
             "UpArrow", "UpArrow", "UpArrow", "UpArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow");
         Assert.Equal("II - 1", GameSession.TextOf("LevelNumberText"));
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            GameSession.Play("UpArrow");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("CompleteAchievement All_SwimOuts_Chapter_2", log.ToString());
-        Assert.Contains("CompleteAchievement All_Objectives_Chapter_2", log.ToString());
+        string log = GameSession.PlayAndLog("UpArrow");
+        Assert.Contains("CompleteAchievement All_SwimOuts_Chapter_2", log);
+        Assert.Contains("CompleteAchievement All_Objectives_Chapter_2", log);
     }
 }
