@@ -11,45 +11,37 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 start = Vector3.zero;
-            return Make(target, duration, () => start = target.position,
-                f => target.position = start + (endValue - start) * f);
+            return To(target, duration, () => target.position, v => target.position = v, endValue);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 start = Vector3.zero;
-            return Make(target, duration, () => start = target.localPosition,
-                f => target.localPosition = start + (endValue - start) * f);
+            return To(target, duration, () => target.localPosition, v => target.localPosition = v, endValue);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.localPosition.x, f =>
+            return To(target, duration, () => target.localPosition.x, x =>
             {
                 Vector3 position = target.localPosition;
-                position.x = start + (endValue - start) * f;
+                position.x = x;
                 target.localPosition = position;
-            });
+            }, endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.localPosition.y, f =>
+            return To(target, duration, () => target.localPosition.y, y =>
             {
                 Vector3 position = target.localPosition;
-                position.y = start + (endValue - start) * f;
+                position.y = y;
                 target.localPosition = position;
-            });
+            }, endValue);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 start = Vector3.zero;
-            return Make(target, duration, () => start = target.localScale,
-                f => target.localScale = start + (endValue - start) * f);
+            return To(target, duration, () => target.localScale, v => target.localScale = v, endValue);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -144,37 +136,19 @@ namespace DG.Tweening
         /// <summary>Moves the position by the given amount, adding only its own change so several can run at once.</summary>
         public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration)
         {
-            Vector3 applied = Vector3.zero;
-            return Make(target, duration, () => applied = Vector3.zero, f =>
-            {
-                Vector3 value = byValue * f;
-                target.position += value - applied;
-                applied = value;
-            });
+            return By(target, duration, change => target.position += change, byValue);
         }
 
         /// <summary>Local-position form of DOBlendableMoveBy.</summary>
         public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
         {
-            Vector3 applied = Vector3.zero;
-            return Make(target, duration, () => applied = Vector3.zero, f =>
-            {
-                Vector3 value = byValue * f;
-                target.localPosition += value - applied;
-                applied = value;
-            });
+            return By(target, duration, change => target.localPosition += change, byValue);
         }
 
         /// <summary>Adds to the scale by the given amount, adding only its own change so several can run at once.</summary>
         public static Tweener DOBlendableScaleBy(this Transform target, Vector3 byValue, float duration)
         {
-            Vector3 applied = Vector3.zero;
-            return Make(target, duration, () => applied = Vector3.zero, f =>
-            {
-                Vector3 value = byValue * f;
-                target.localScale += value - applied;
-                applied = value;
-            });
+            return By(target, duration, change => target.localScale += change, byValue);
         }
 
         #endregion
@@ -183,20 +157,17 @@ namespace DG.Tweening
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
-            Vector2 start = Vector2.zero;
-            return Make(target, duration, () => start = target.sizeDelta,
-                f => target.sizeDelta = start + (endValue - start) * f);
+            return To(target, duration, () => (Vector3)target.sizeDelta, v => target.sizeDelta = v, endValue);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.anchoredPosition.y, f =>
+            return To(target, duration, () => target.anchoredPosition.y, y =>
             {
                 Vector2 position = target.anchoredPosition;
-                position.y = start + (endValue - start) * f;
+                position.y = y;
                 target.anchoredPosition = position;
-            });
+            }, endValue);
         }
 
         #endregion
@@ -205,9 +176,7 @@ namespace DG.Tweening
 
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.orthographicSize,
-                f => target.orthographicSize = start + (endValue - start) * f);
+            return To(target, duration, () => target.orthographicSize, size => target.orthographicSize = size, endValue);
         }
 
         #endregion
@@ -216,31 +185,17 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.alpha,
-                f => target.alpha = start + (endValue - start) * f);
+            return To(target, duration, () => target.alpha, alpha => target.alpha = alpha, endValue);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.color.a, f =>
-            {
-                Color color = target.color;
-                color.a = start + (endValue - start) * f;
-                target.color = color;
-            });
+            return Fade(target, duration, () => target.color, color => target.color = color, endValue);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float start = 0f;
-            return Make(target, duration, () => start = target.color.a, f =>
-            {
-                Color color = target.color;
-                color.a = start + (endValue - start) * f;
-                target.color = color;
-            });
+            return Fade(target, duration, () => target.color, color => target.color = color, endValue);
         }
 
         /// <summary>
@@ -291,6 +246,42 @@ namespace DG.Tweening
         private static Tweener Make(UnityEngine.Object target, float duration, Action startup, Action<float> apply)
         {
             return TweenManager.Add(new Tweener(target, duration, startup, apply));
+        }
+
+        /// <summary>From the value read when the tween starts to endValue.</summary>
+        private static Tweener To(UnityEngine.Object target, float duration, Func<float> get, Action<float> set, float endValue)
+        {
+            float start = 0f;
+            return Make(target, duration, () => start = get(), f => set(start + (endValue - start) * f));
+        }
+
+        private static Tweener To(UnityEngine.Object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 endValue)
+        {
+            Vector3 start = Vector3.zero;
+            return Make(target, duration, () => start = get(), f => set(start + (endValue - start) * f));
+        }
+
+        /// <summary>The colour's alpha from its value when the tween starts to endValue.</summary>
+        private static Tweener Fade(UnityEngine.Object target, float duration, Func<Color> get, Action<Color> set, float endValue)
+        {
+            return To(target, duration, () => get().a, alpha =>
+            {
+                Color color = get();
+                color.a = alpha;
+                set(color);
+            }, endValue);
+        }
+
+        /// <summary>Adds byValue over the tween, giving add only its own change since the last frame so several can run at once.</summary>
+        private static Tweener By(UnityEngine.Object target, float duration, Action<Vector3> add, Vector3 byValue)
+        {
+            Vector3 applied = Vector3.zero;
+            return Make(target, duration, () => applied = Vector3.zero, f =>
+            {
+                Vector3 value = byValue * f;
+                add(value - applied);
+                applied = value;
+            });
         }
 
         private static Vector3 ShortestTurn(Vector3 from, Vector3 to)
