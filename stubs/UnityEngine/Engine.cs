@@ -45,7 +45,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour behaviour in MonoBehaviour.All())
             {
-                if (behaviour.Started && behaviour.isActiveAndEnabled && behaviour.HasMessage("Update"))
+                if (behaviour.Started && behaviour.isActiveAndEnabled)
                 {
                     behaviour.SendMessageByName("Update");
                 }
@@ -64,7 +64,7 @@ namespace UnityEngine
             QuitRequested = true;
             foreach (MonoBehaviour behaviour in MonoBehaviour.All())
             {
-                if (behaviour.isActiveAndEnabled && behaviour.HasMessage("OnApplicationQuit"))
+                if (behaviour.isActiveAndEnabled)
                 {
                     behaviour.SendMessageByName("OnApplicationQuit");
                 }

@@ -99,8 +99,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool HasMessage(string name) => FindMessage(GetType(), name) != null;
-
         /// <summary>Calls the parameterless method of that name (any access, base classes included); an exception is logged.</summary>
         internal void SendMessageByName(string name)
         {
