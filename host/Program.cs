@@ -16,9 +16,7 @@ public static class Program
 {
     public static void Main()
     {
-        Scenes.RegisterAll();
-        SceneManager.LoadScene("LoadingScene");
-        RunSeconds(1f);
+        Start();
 
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -31,6 +29,16 @@ public static class Program
         {
             Application.Quit();
         }
+    }
+
+    /// <summary>
+    /// The game starts at the loading scene, as Unity would, and runs for a second.
+    /// </summary>
+    public static void Start()
+    {
+        Scenes.RegisterAll();
+        SceneManager.LoadScene("LoadingScene");
+        RunSeconds(1f);
     }
 
     /// <summary>

@@ -20,9 +20,7 @@ public static class GameSession
         UserDataManager.CurrentLevel = 1;
         string path = persistentDataPath ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-        Scenes.RegisterAll();
-        SceneManager.LoadScene("LoadingScene");
-        Engine.RunSeconds(1f);
+        Program.Start();
         return path;
     }
 
