@@ -84,7 +84,8 @@ public static class AssetBundlesManager
     {
         string bundleFullName = bundleName + "." + GetVariant();
 
-        return _bundles != null && _bundles.ContainsKey(bundleFullName);
+        // A bundle loaded without its variant is kept under its plain name.
+        return _bundles != null && (_bundles.ContainsKey(bundleFullName) || _bundles.ContainsKey(bundleName));
     }
     public static AssetBundle Get(string bundleName)
     {
@@ -94,8 +95,12 @@ public static class AssetBundlesManager
             Init();
         }
 
-        // build full name
+        // build full name; a bundle loaded without its variant is kept under its plain name
         string bundleFullName = bundleName + "." + GetVariant();
+        if (!_bundles.ContainsKey(bundleFullName) && _bundles.ContainsKey(bundleName))
+        {
+            bundleFullName = bundleName;
+        }
 
         // already loaded ?
         if (!_bundles.ContainsKey(bundleFullName))

@@ -56,6 +56,11 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 		RegisterNPCController();
 	}
 
+	private void OnDisable()
+	{
+		UnregisterNPCController();
+	}
+
 	/// <summary>
 	/// Unsubscribes from the old controller before replacing it so turn events are never handled
 	/// twice.

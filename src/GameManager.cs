@@ -1076,7 +1076,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private void AddMolusToInventory(PoolObjectController molus)
+    private bool AddMolusToInventory(PoolObjectController molus)
     {
         var indexOfNullInInventory = -1;
 
@@ -1093,7 +1093,7 @@ public class GameManager : MonoBehaviour
         {
             _gameView.DisplayBagIsFullWarning(HeroController.SpritesTransform.position);
 
-            return;
+            return false;
         }
 
         _activableMoluses[indexOfNullInInventory] = molus;
@@ -1104,6 +1104,8 @@ public class GameManager : MonoBehaviour
         {
             StartCoroutine(_gamePage.DoDisplayMolusTutorialOnBagPanel());
         }
+
+        return true;
     }
 
     private IEnumerator DoWaitStartAnimateMolusActivationAtIndex(int molusIndex)
@@ -2015,10 +2017,13 @@ public class GameManager : MonoBehaviour
                                 {
                                     // A manually triggered molus goes to the bag. Its depop still
                                     // runs but it isn't destroyed, since the inventory keeps the
-                                    // instance; a full bag leaves it depopped but not destroyed.
+                                    // instance; a full bag destroys it after its depop.
                                     if (poolObject.MolusBehaviour.ActivationTrigger == MolusActivationTriggerEnum.ByPlayerManualActivation)
                                     {
-                                        AddMolusToInventory(poolObject);
+                                        if (!AddMolusToInventory(poolObject))
+                                        {
+                                            StartCoroutine(DoWaitDestroyPoolObjectAfterDepop(depopCoroutine, poolObject));
+                                        }
                                     }
                                     else
                                     {

@@ -49,6 +49,7 @@ public class MoveableMolusHookBehaviour : MoveablePoolObjectBehaviour
     protected override IEnumerator DoWaitAnimationMoveToForseen(GameView gameView)
     {
         MoveableController.GlobalTransform.DOKill();
+        transform.DOKill();
         int numberMove = MoveableController.NbCompletedMoves;
 
         if (numberMove == 0)
@@ -93,7 +94,7 @@ public class MoveableMolusHookBehaviour : MoveablePoolObjectBehaviour
         }
 
         // The bob runs forever, 0.07 units over 1.4 seconds each way. It targets this transform,
-        // which the DOKill on GlobalTransform at the start of the next move does not reach.
+        // so the next move kills it before starting its own.
         transform.DOBlendableMoveBy(new Vector3(0.0f, 0.07f), 1.4f)
               .SetEase(Ease.InOutCubic)
               .SetLoops(-1, LoopType.Yoyo)

@@ -224,16 +224,14 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour
 
         // Taken before any tween starts, so it is both the return point and where the particle
         // appears.
-        Vector3 startPos = this.transform.position;
+        Vector3 startPos = MoveableController.GlobalTransform.localPosition;
         float moveDuration = ScriptableObjectsManager.Settings.AnimationBounceBackMoveDuration;
 
         //Move pos
         Vector3 finalMove = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
         // Goes a quarter of the way toward the blocked tile, for example from 0 to 4 it stops at
         // 1, then returns.
-        Vector3 currentMove = MoveableController.GlobalTransform.position + ((finalMove - MoveableController.GlobalTransform.position)*0.25f) ;
-        // Mixes world positions with DOLocalMove, so the quarter point is only correct when the
-        // parent has no offset.
+        Vector3 currentMove = MoveableController.GlobalTransform.localPosition + ((finalMove - MoveableController.GlobalTransform.localPosition)*0.25f) ;
         MoveableController.GlobalTransform.DOLocalMove(currentMove, moveDuration).SetEase(Ease.InOutExpo);
 
         //Scale squish
@@ -267,7 +265,7 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour
         particle.transform.SetParent(gameView.PoolLayer.transform, false);
         // A random spin, so repeated crashes do not show the same particle pattern.
         particle.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(0, 360));
-        particle.transform.position = startPos;
+        particle.transform.localPosition = startPos;
 
         ParticleSystem particleSystem = particle.GetComponent<ParticleSystem>();
         particleSystem.SetEmissionRateOverTime(particleSystem.GetEmissionRateOverTime()*0.6f);

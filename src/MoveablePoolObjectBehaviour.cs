@@ -85,7 +85,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 		DG.Tweening.Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(newPosition, MoveDuration).SetEase(Ease.InOutExpo);
 		// Compared before Item.Direction is updated, so this is the turn still to be made.
 		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-		if (directionComparisonEnum != DirectionComparisonEnum.Identical)
+		if (directionComparisonEnum != DirectionComparisonEnum.Same)
 		{
 			float duration = Rotate90Duration;
 			if (directionComparisonEnum == DirectionComparisonEnum.Reverse)
@@ -122,11 +122,11 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 	protected virtual IEnumerator DoWaitAnimationBounceBack(GameView gameView)
 	{
 		MoveableController.GlobalTransform.DOKill();
-		Vector3 startPos = base.transform.position;
+		Vector3 startPos = MoveableController.GlobalTransform.localPosition;
 		float bounceBackMoveDuration = ScriptableObjectsManager.Settings.AnimationBounceBackMoveDuration;
 		Vector3 newPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
 		// Example: start at (0,0) and target at (4,0) gives a lunge to (1,0).
-		Tween bounceBackMoveTween = MoveableController.GlobalTransform.DOLocalMove(MoveableController.GlobalTransform.position + (newPosition - MoveableController.GlobalTransform.position) * 0.25f, bounceBackMoveDuration).SetEase(Ease.InOutExpo);
+		Tween bounceBackMoveTween = MoveableController.GlobalTransform.DOLocalMove(MoveableController.GlobalTransform.localPosition + (newPosition - MoveableController.GlobalTransform.localPosition) * 0.25f, bounceBackMoveDuration).SetEase(Ease.InOutExpo);
 		float bounceBackScaleDuration = ScriptableObjectsManager.Settings.AnimationBounceBackScaleDuration;
 		Vector3 locScale = MoveableController.GlobalTransform.localScale;
 		// Squash widens x by 1.5 and halves y, then yoyos back to the original scale.
@@ -141,7 +141,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 		GameObject drowningParticleSystemGo = Object.Instantiate(ScriptableObjectsManager.PrefabLibrary.DrownParticleSystem);
 		drowningParticleSystemGo.transform.SetParent(gameView.PoolLayer.transform, false);
 		drowningParticleSystemGo.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(0, 360));
-		drowningParticleSystemGo.transform.position = startPos;
+		drowningParticleSystemGo.transform.localPosition = startPos;
 		ParticleSystem drownEffect = drowningParticleSystemGo.GetComponent<ParticleSystem>();
 		drownEffect.SetEmissionRateOverTime(drownEffect.GetEmissionRateOverTime() * 0.6f);
 		// Random shrink time between 1 and 2 seconds so several drownings do not fade in step.

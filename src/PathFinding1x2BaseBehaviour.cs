@@ -11,7 +11,7 @@ public class PathFinding1x2BaseBehaviour : PathFindingBaseBehaviour
 	public override TileCoordinates GetTransformationToGoToNextDirection(DirectionEnum currentDirection, DirectionEnum nextDirection, out bool existsAlternative, bool forceAlternative)
 	{
 		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(currentDirection, nextDirection);
-		if (directionComparisonEnum == DirectionComparisonEnum.Identical || directionComparisonEnum == DirectionComparisonEnum.Reverse)
+		if (directionComparisonEnum == DirectionComparisonEnum.Same || directionComparisonEnum == DirectionComparisonEnum.Reverse)
 		{
 			return base.GetTransformationToGoToNextDirection(currentDirection, nextDirection, out existsAlternative, forceAlternative);
 		}

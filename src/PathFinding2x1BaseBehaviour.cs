@@ -10,7 +10,7 @@ public class PathFinding2x1BaseBehaviour : PathFindingBaseBehaviour
 	public override TileCoordinates GetTransformationToGoToNextDirection(DirectionEnum currentDirection, DirectionEnum nextDirection, out bool existsAlternative, bool forceAlternative = false)
 	{
 		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(currentDirection, nextDirection);
-		if (directionComparisonEnum == DirectionComparisonEnum.Identical || directionComparisonEnum == DirectionComparisonEnum.Reverse)
+		if (directionComparisonEnum == DirectionComparisonEnum.Same || directionComparisonEnum == DirectionComparisonEnum.Reverse)
 		{
 			return base.GetTransformationToGoToNextDirection(currentDirection, nextDirection, out existsAlternative, forceAlternative);
 		}

@@ -27,7 +27,7 @@ public class PathFindingStairsBehaviour : PathFindingBaseBehaviour
 	{
 		if (_currentPathFindingIndex == Step)
 		{
-			if (_lastDirectionChange == DirectionComparisonEnum.Identical)
+			if (_lastDirectionChange == DirectionComparisonEnum.Same)
 			{
 				// The first turn is seeded with the opposite so the flip below gives the start
 				// direction.
@@ -43,7 +43,7 @@ public class PathFindingStairsBehaviour : PathFindingBaseBehaviour
 	{
 		if (StairOnObstacle)
 		{
-			if (_lastDirectionChange == DirectionComparisonEnum.Identical)
+			if (_lastDirectionChange == DirectionComparisonEnum.Same)
 			{
 				_lastDirectionChange = (StartClockWise ? DirectionComparisonEnum.CounterClockWise : DirectionComparisonEnum.ClockWise);
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -75,6 +76,7 @@ public static class SaveGameHelper
                 {
                     // save
                     PlayerPrefs.SetString(filenameOrPlayerPrefsKey, json);
+                    PlayerPrefs.Save();
                 }
                 // save to file
                 else if (container == SaveGameContainer.File)
@@ -148,7 +150,7 @@ public static class SaveGameHelper
 
                 if (format == SaveGameFormat.Binary)
                 {
-                    BinaryFormatter bf = new BinaryFormatter();
+                    BinaryFormatter bf = new BinaryFormatter { Binder = new SaveGameBinder() };
                     using (FileStream fs = new FileStream(path, FileMode.Open))
                     {
                         if (fs.Length > 0)
@@ -242,7 +244,7 @@ public static class SaveGameHelper
         if (format == SaveGameFormat.Binary)
         {
             byte[] binaryString = System.Convert.FromBase64String(data);
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new SaveGameBinder() };
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream(binaryString))
             {
                 return (T)bf.Deserialize(ms);
@@ -260,5 +262,35 @@ public static class SaveGameHelper
 
     private static void OnApplicationLostFocus()
     {
+    }
+
+    /// <summary>
+    /// Lets a binary save build only the game's own types and lists and arrays of them, so a save
+    /// file cannot make the formatter create any other type.
+    /// </summary>
+    private sealed class SaveGameBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsSaveGameType(type))
+            {
+                throw new SerializationException("Type not allowed in a save game: " + typeName);
+            }
+            return type;
+        }
+
+        private static bool IsSaveGameType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsSaveGameType(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                return type.GetGenericTypeDefinition() == typeof(List<>) && IsSaveGameType(type.GetGenericArguments()[0]);
+            }
+            return type.IsPrimitive || type == typeof(string) || type.Assembly == typeof(SaveGameHelper).Assembly;
+        }
     }
 }

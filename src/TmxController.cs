@@ -110,9 +110,9 @@ public class TmxController : MonoBehaviourSingleton<TmxController>
     /// </summary>
     public IEnumerator DoWaitLoadTmxMap(int chapterNb, int levelNb)
     {
-        // Cleared first so no level from an earlier load survives. If reading or parsing fails,
-        // _tmxMap keeps whatever value it had before.
+        // Cleared first so no level or map from an earlier load survives a failed read.
         _level = null;
+        _tmxMap = null;
         XDocument xDoc = null;
         // load xml file (TMX + XML extension)
 
@@ -130,6 +130,7 @@ public class TmxController : MonoBehaviourSingleton<TmxController>
         {
             xml = www.text;
         }
+        www.Dispose();
 
         if (xml != null)
         {

@@ -156,7 +156,8 @@ public class UserStatData
 	/// </summary>
 	public void Save()
 	{
-		// Nothing is written unless a change was made since construction or the last Reset.
+		// Nothing is written unless a change was made since construction, the last Reset or the
+		// last successful save.
 		if (_hasUnsavedChanges)
 		{
 			if (!SaveGameHelper.Save(this, ScriptableObjectsManager.Settings.UserStatDataFormat, ScriptableObjectsManager.Settings.UserStatDataContainer, ScriptableObjectsManager.Settings.UserStatDataFilenameOrKey))
@@ -165,6 +166,10 @@ public class UserStatData
 				// After a failed save the stats are zeroed with reset version 0, and the flag
 				// stays set so the next Save tries again.
 				Reset(0);
+			}
+			else
+			{
+				_hasUnsavedChanges = false;
 			}
 
 			DebugHelper.Log(this);

@@ -1,13 +1,13 @@
-// Stand-in for Unity's WWW (see README): reads the local file its URL names at once; error is set when it cannot.
+// Stand-in for Unity's WWW (see README): reads the local file its URL names at once; error is set when it cannot; Dispose lets go of what it read.
 using System;
 using System.IO;
 using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        private readonly byte[] _bytes;
+        private byte[] _bytes;
 
         public WWW(string url)
         {
@@ -27,5 +27,10 @@ namespace UnityEngine
         public string error { get; }
 
         public override bool keepWaiting => false;
+
+        public void Dispose()
+        {
+            _bytes = null;
+        }
     }
 }
