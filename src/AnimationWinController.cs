@@ -9,19 +9,22 @@ public class AnimationWinController : MonoBehaviour {
     public float DurationBetweenImages = 1.4f;
     public Image Image;
     public Vector3 AutoMove = new Vector3 (10, 10, 0);
+    private Coroutine _cycleCoroutine;
 
 
     void OnEnable () {
         // The two axes loop at 0.9 s and 1.1 s, so the drift never repeats on one path; blendable
         // tweens let both add up.
-        StartCoroutine (CycleUpdate ());
+        _cycleCoroutine = StartCoroutine (CycleUpdate ());
         transform.DOBlendableLocalMoveBy (new Vector3 (AutoMove.x, 0f, 0f), 0.9f).SetEase (Ease.InOutCubic).SetLoops (-1, LoopType.Yoyo);
         transform.DOBlendableLocalMoveBy (new Vector3 (0f, AutoMove.y, 0f), 1.1f).SetEase (Ease.InOutCubic).SetLoops (-1, LoopType.Yoyo);
     }
 
 
     void OnDisable () {
-        StopCoroutine (CycleUpdate ());
+        StopCoroutine (_cycleCoroutine);
+        // The drift loops forever: killed here, started again by OnEnable.
+        transform.DOKill ();
     }
 
 

@@ -209,6 +209,7 @@ public class BagPanelController : MonoBehaviour {
         _canvasGroup.interactable = true;
         // Alpha changes only while shown so a hidden bag does not reappear.
         if (_isDisplayed) {
+            _canvasGroup.DOKill ();
             _canvasGroup.DOFade (1.0f, 0.2f);
         }
         for (int i = 0; i < ButtonsPanel.childCount; i++) {
@@ -219,6 +220,7 @@ public class BagPanelController : MonoBehaviour {
     public void DisableActions () {
         _canvasGroup.interactable = false;
         if (_isDisplayed) {
+            _canvasGroup.DOKill ();
             _canvasGroup.DOFade (ScriptableObjectsManager.Settings.BagDisabledAlpha, 0.2f);
         }
         for (int i = 0; i < ButtonsPanel.childCount; i++) {

@@ -119,14 +119,15 @@ public class ButtonHighlighter : MonoBehaviour
 
 
     /// <summary>
-    /// _previous is kept after restoring it, so after re-enabling, the same selection is not
-    /// highlighted again until it changes.
+    /// _previous is cleared after restoring it, so after re-enabling, the still-selected button is
+    /// highlighted again.
     /// </summary>
     private void OnDisable()
     {
         if (_previous != null)
         {
             UnHighlight(_previous);
+            _previous = null;
         }
     }
 

@@ -67,6 +67,7 @@ public class GamePage : MonoBehaviour
 
     // Objects.
     private GameObject _molusTutorialArrow;
+    private Sequence _molusTutorialSwing;
 
     // Controllers.
     private GameManager _gameManager;
@@ -1343,16 +1344,17 @@ public class GamePage : MonoBehaviour
             helpImage.transform.SetParent(BagPanel.transform);
 
             yield return new WaitForSeconds(0.5f);
-            // Do swingy motion
+            // Do swingy motion, ending the swing of an earlier display
+            _molusTutorialSwing.Kill();
             helpImage.transform.DOLocalRotate(new Vector3(0f, 0f, -6f), 0.4f).SetEase(Ease.InOutCubic);
             yield return new WaitForSeconds(0.4f);
             // Continue swings
             Sequence s = DOTween.Sequence();
             s.Append(helpImage.transform.DOLocalRotate(new Vector3(0f, 0f, 6f), 0.8f).SetEase(Ease.InOutCubic));
             s.Append(helpImage.transform.DOLocalRotate(new Vector3(0f, 0f, -6f), 0.8f).SetEase(Ease.InOutCubic));
-            // The swing loops forever; HideMolusTutorialOnBagPanel only fades the image out and
-            // does not stop the sequence.
+            // The swing loops forever, until HideMolusTutorialOnBagPanel or the next display.
             s.SetLoops(-1, LoopType.Restart);
+            _molusTutorialSwing = s;
         }
     }
 
@@ -1368,6 +1370,7 @@ public class GamePage : MonoBehaviour
             }
         }
 
+        _molusTutorialSwing.Kill();
         Image helpImage = GetBagPanelHelpImage();
         if(helpImage.gameObject.activeInHierarchy)
         {

@@ -44,6 +44,7 @@ public class GameView : MonoBehaviour
   private float _savedCameraZoom;
 
   private GameObject _tutorialArrow;
+  private bool _isMoveTutorialArrowHidden;
 
   private List<TileCoordinates> _selectableTilesArea;
   private GameObject _selectableTileSelection;
@@ -202,6 +203,12 @@ public class GameView : MonoBehaviour
   {
     yield return new WaitForSeconds(1f);
 
+    // A hide asked for during the wait leaves the arrow out.
+    if (_isMoveTutorialArrowHidden)
+    {
+      yield break;
+    }
+
     _tutorialArrow = Instantiate(ScriptableObjectsManager.PrefabLibrary.TutorialArrow);
     _tutorialArrow.transform.SetParent(_gameManager.HeroController.GlobalTransform);
 
@@ -216,6 +223,7 @@ public class GameView : MonoBehaviour
 
   public void HideMoveTutorialArrow()
   {
+    _isMoveTutorialArrowHidden = true;
     if (_tutorialArrow == null)
     {
       return;
@@ -632,7 +640,10 @@ public class GameView : MonoBehaviour
 
     _selectableTileSelection = null;
     SelectableTileSelectionCoords = null;
-    _selectableTilesArea.Clear();
+    if (_selectableTilesArea != null)
+    {
+      _selectableTilesArea.Clear();
+    }
     TargetableTiles.Clear();
   }
 

@@ -40,9 +40,9 @@ public class LevelButtonController : MonoBehaviour
         Image.transform.rotation = Quaternion.Euler(0, 0, rotation);
 
         var clockwise = DataHelper.RandomSign;
-        var duration = Random.Range(0.02f, 0.03f);
-        // Each 0.02–0.03 second loop adds about one full turn, so the picture spins very fast;
-        // 359.9 degrees is used instead of 360 so the rotation is not treated as zero.
+        var duration = Random.Range(20f, 30f);
+        // Each 20–30 second loop adds about one full turn, a slow spin; 359.9 degrees is used
+        // instead of 360 so the rotation is not treated as zero.
         Image.transform.DORotate(new Vector3(0, 0, rotation + clockwise * 359.9f), duration).SetLoops(-1, LoopType.Incremental);
 
         foreach (var objectiveMission in levelMission.GetGoalMissions())

@@ -17,8 +17,8 @@ public class MultipleSpritesController : MonoBehaviour
     private Image _image;
 
     /// <summary>
-    /// Serialized so the current frame and pending calls survive Instantiate when the object is
-    /// cloned.
+    /// Serialized so the current frame survives Instantiate when the object is cloned; pending
+    /// calls are not, since their coroutines are not cloned either.
     /// </summary>
     [HideInInspector]
     [SerializeField]
@@ -26,14 +26,20 @@ public class MultipleSpritesController : MonoBehaviour
     [HideInInspector]
     [SerializeField]
     private int _currentCallIndex;
-    [HideInInspector]
-    [SerializeField]
     private List<int> _runningCalls = new List<int>();
 
     void Awake()
     {
         _spriteRenderer = gameObject.SafeGetComponent<SpriteRenderer>();
         _image = gameObject.SafeGetComponent<Image>();
+    }
+
+    /// <summary>
+    /// Deactivation stops the pending coroutines, so their calls are dropped with them.
+    /// </summary>
+    void OnDisable()
+    {
+        _runningCalls.Clear();
     }
 
     /// <summary>

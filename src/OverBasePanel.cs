@@ -32,11 +32,13 @@ public class OverBasePanel : MonoBehaviour
     CanvasGroup panelCanvasGroup = gameObject.SafeGetComponent<CanvasGroup>();
     if (panelCanvasGroup != null)
     {
+      panelCanvasGroup.DOKill();
       panelCanvasGroup.alpha = 0F;
       panelCanvasGroup.DOFade(1, 0.3F);
     }
 
-    // Pops in from 80% scale as it fades.
+    // Pops in from 80% scale as it fades; a pending hide is cancelled first.
+    transform.DOKill();
     transform.localScale = new Vector3(0.8F, 0.8F, 1);
     transform.DOScale(Vector3.one, 0.3F).SetEase(Ease.OutCirc);
 

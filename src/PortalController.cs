@@ -59,6 +59,7 @@ public class PortalController : GenericTiledItemController<Portal>
             var arrowSprite = _arrow.SafeGetComponent<SpriteRenderer>(true);
             if (arrowSprite != null)
             {
+                arrowSprite.DOKill();
                 arrowSprite.SetAlpha(_arrowAlphaWhenDisabled);
                 _animator.enabled = true;
                 arrowSprite.DOFade(1.0f, 0.5f);
@@ -76,6 +77,7 @@ public class PortalController : GenericTiledItemController<Portal>
             {
                 // The animator stops only once the fade back has finished, so the arrow keeps
                 // animating while it fades.
+                arrowSprite.DOKill();
                 arrowSprite.DOFade(_arrowAlphaWhenDisabled, 0.3f).OnComplete(() =>
                 {
                     _animator.enabled = false;

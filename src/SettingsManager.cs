@@ -206,8 +206,8 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
     }
 
     /// <summary>
-    /// Moves one level in the given direction, clamped to 2..5. Only a real change applies effects,
-    /// resets the countdown and clears the failed-check count.
+    /// Moves one level in the given direction, clamped to 2..5. Only a real change applies effects
+    /// and resets the countdown; the failed-check count is left to the upgrade attempts.
     /// </summary>
     public void ChangeQuality(bool isDecreasing)
     {
@@ -224,7 +224,6 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         {
             MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
             MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
-            UserDataManager.UserPreferences.AutosettingsNbChecks = 0;
             UserDataManager.SaveUserPreferences();
         }
     }

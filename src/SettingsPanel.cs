@@ -176,6 +176,7 @@ public class SettingsPanel : OverBasePanel
         GetSoundManager().PlayButtonClickedSound();
         UpdateSoundsImage();
         OnAudioSettingsChanged();
+        SoundsButton.GetComponent<Image>().transform.DOKill(true);
         SoundsButton.GetComponent<Image>().transform.DOPunchScale(new Vector3(0.3f, 0.3f, 0f), 0.2f, 10, 1).OnComplete(() =>
         {
             ScaleBackToPreferedSize(SoundsButton);
@@ -187,6 +188,7 @@ public class SettingsPanel : OverBasePanel
         GetSoundManager().PlayButtonClickedSound();
         UpdateMusicImage();
         OnAudioSettingsChanged();
+        MusicButton.GetComponent<Image>().transform.DOKill(true);
         MusicButton.GetComponent<Image>().transform.DOPunchScale(new Vector3(0.3f, 0.3f, 0f), 0.2f, 10, 1).OnComplete(() =>
         {
             ScaleBackToPreferedSize(MusicButton);
@@ -197,6 +199,7 @@ public class SettingsPanel : OverBasePanel
     {
         GetSoundManager().PlayButtonClickedSound();
         UpdateFullscreenImage();
+        FullscreenButton.GetComponent<Image>().transform.DOKill(true);
         FullscreenButton.GetComponent<Image>().transform.DOPunchScale(new Vector3(0.3f, 0.3f, 0f), 0.2f, 10, 1).OnComplete(() =>
         {
             ScaleBackToPreferedSize(FullscreenButton);
@@ -214,6 +217,7 @@ public class SettingsPanel : OverBasePanel
 
     public void OnAboutClicked()
     {
+        AboutButton.GetComponent<Image>().transform.DOKill(true);
         AboutButton.GetComponent<Image>().transform.DOPunchScale(new Vector3(0.3f, 0.3f, 0f), 0.2f, 10, 1).OnComplete(() =>
         {
             ScaleBackToPreferedSize(AboutButton);

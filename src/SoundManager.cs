@@ -297,8 +297,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
         _isPlayingAmbience = false;
         MonoBehaviourSingleton<SoundManager>.Instance.PlayMusic();
         MonoBehaviourSingleton<SoundManager>.Instance.FadeInMusic();
-        // Ambience pauses rather than stops, but PlayAmbience still starts a fresh loop when
-        // _isPlayingAmbience is false.
+        // Ambience stops, and PlayAmbience starts a fresh loop when _isPlayingAmbience is false.
         MonoBehaviourSingleton<SoundManager>.Instance.FadeOutAmbience();
     }
 
@@ -316,7 +315,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
         if (!_hasMusicStarted)
         {
             // First call starts the clip; later calls resume the Music group, which FadeOutMusic
-            // stopped.
+            // paused.
             DeAudioManager.Play(Music.Clip);
             _hasMusicStarted = true;
             return;
@@ -442,13 +441,13 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     public void FadeOutMusic()
     {
-        // Music stops after its 3.5 s fade, which is why PlayMusic resumes it afterwards.
-        DeAudioManager.FadeOut(DeAudioGroupId.Music, 3.5f, true, FadeBehaviour.Stop);
+        // Music pauses after its 3.5 s fade, which is why PlayMusic resumes it afterwards.
+        DeAudioManager.FadeOut(DeAudioGroupId.Music, 3.5f, true, FadeBehaviour.Pause);
     }
 
     public void FadeOutAmbience()
     {
-        DeAudioManager.FadeOut(DeAudioGroupId.Ambient, 1f, true, FadeBehaviour.Pause);
+        DeAudioManager.FadeOut(DeAudioGroupId.Ambient, 1f, true, FadeBehaviour.Stop);
     }
 
     public void SetSoundVolume(float volume)

@@ -101,6 +101,7 @@ public class TrailerHelper : MonoBehaviour
         transform.DOMove(EndPos, Duration).SetEase(Easing).SetDelay(1f);
 
         DOTween.Kill(Camera.main);
+        Camera.main.orthographicSize = StartZoom;
         Camera.main.DOOrthoSize(EndZoom, Duration).SetEase(Easing).SetDelay(1f);
     }
     public void SetStart()
@@ -121,6 +122,7 @@ public class TrailerHelper : MonoBehaviour
     public void GoToEnd()
     {
         transform.position = EndPos;
+        Camera.main.orthographicSize = EndZoom;
     }
     public void ToggleUICanvas()
     {
