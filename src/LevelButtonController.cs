@@ -40,9 +40,10 @@ public class LevelButtonController : MonoBehaviour
         Image.transform.rotation = Quaternion.Euler(0, 0, rotation);
 
         var clockwise = DataHelper.RandomSign;
-        var duration = Random.Range(20f, 30f);
-        // Each 20–30 second loop adds about one full turn, a slow spin; 359.9 degrees is used
-        // instead of 360 so the rotation is not treated as zero.
+        var duration = Random.Range(0.02f, 0.03f);
+        // In the default (fast) rotate mode 359.9 degrees is a tenth of a degree the other way, so
+        // each 0.02–0.03 second loop turns the picture by 0.1 degree: a slow spin of 3 to 5
+        // degrees a second. 360 would not turn it at all.
         Image.transform.DORotate(new Vector3(0, 0, rotation + clockwise * 359.9f), duration).SetLoops(-1, LoopType.Incremental);
 
         foreach (var objectiveMission in levelMission.GetGoalMissions())

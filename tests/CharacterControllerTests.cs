@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -112,5 +113,45 @@ public class CharacterControllerTests
         Assert.Same(npc.transform.GetChild(0), npc.SpritesTransform);
         Assert.Equal("NPC1x2OnPoolBoard", npc.SpritesTransform.gameObject.name);
         Assert.Equal(1, npc.Item.ThreatLevel);
+    }
+
+    [Fact]
+    public void PoolAwareMoverRetryingOnGroundWithoutPathFindingIsRefusedAtStart()
+    {
+        Engine.Reset();
+        ScriptableObjectsManager.Load();
+        var gameView = CreateGameView();
+        var prefab = CreateNPCPrefab("NPC", false);
+        var mover = prefab.GetComponent<MoveableNPCBehaviour>();
+        foreach (var (field, value) in new (string, object)[] { ("IgnoreGroundType", false), ("_onRaisedGround", PathFindingOnObstacleEnum.AttemptNewDirection) })
+        {
+            typeof(AbstractMoveableAIBaseBehaviour).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mover, value);
+        }
+        CreateNPC(gameView, prefab, new TileCoordinates(2, 3));
+
+        string log = GameSession.Log(Engine.RunFrame);
+        Assert.Contains("RULE CONSISTENCY VIOLATION : A MoveableBehaviour that have Pool Awareness must have a PathFinding Component", log);
+    }
+
+    [Fact]
+    public void PendingSpriteChangeIsNeitherClonedNorKeptThroughADeactivation()
+    {
+        Engine.Reset();
+        var spritesObject = new GameObject("Sprites");
+        var spriteRenderer = spritesObject.AddComponent<SpriteRenderer>();
+        var sprites = spritesObject.AddComponent<MultipleSpritesController>();
+        var next = new Sprite("Next");
+        sprites.Data = new[] { new MultipleSpriteData { Sprite = new Sprite("First"), Delay = 0.5f }, new MultipleSpriteData { Sprite = next, Delay = 0.5f } };
+
+        sprites.GoToNextSprite();
+        var clone = Object.Instantiate(spritesObject);
+        clone.GetComponent<MultipleSpritesController>().GoToNextSprite();
+        spritesObject.SetActive(false);
+        spritesObject.SetActive(true);
+        sprites.GoToNextSprite();
+        Engine.RunSeconds(1f);
+
+        Assert.Same(next, clone.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(next, spriteRenderer.sprite);
     }
 }

@@ -9,6 +9,8 @@ public class EnvironmentTests
         string saveFolder = GameSession.Start();
         GameSession.Play("wait 3");
         Material water = ScriptableObjectsManager.PrefabLibrary.WaterPool1Prefab.GetComponent<MeshRenderer>().sharedMaterial;
+        // One upgrade attempt has already failed: lowering the quality does not forget it.
+        UserDataManager.UserPreferences.AutosettingsNbChecks = 1;
         try
         {
             // 10 frames a second, under the minimum of 25: a level is lost every 6 s.
@@ -27,6 +29,7 @@ public class EnvironmentTests
         Assert.Equal(2, GameSession.Find<SettingsManager>().CurrentQualityLevel);
         Assert.Equal(0, water.GetInt("_Enabled"));
         Assert.False(GameSession.Find<WeatherManager>().SandParticleSystem.gameObject.activeSelf);
+        Assert.Equal(1, UserDataManager.UserPreferences.AutosettingsNbChecks);
 
         GameSession.Start(saveFolder);
         GameSession.Play("wait 3");
@@ -41,6 +44,9 @@ public class EnvironmentTests
         GameSession.Play("wait 3");
         AssetBundle bundle = AssetBundlesManager.Get(ScriptableObjectsManager.Settings.AssetBundleName);
         Assert.Equal("gamebundle.hd", bundle.name);
+        // Loaded again under its file name without the variant, it is found under that name.
+        AssetBundlesManager.LoadBundle("gamebundle.hd", false);
+        Assert.Same(bundle, AssetBundlesManager.Get("gamebundle.hd"));
 
         // Level 1-1's ladder: its sprite and the part under the water.
         PortalController ladder = GameSession.Find<PortalController>();

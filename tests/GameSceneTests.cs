@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -93,6 +94,21 @@ public class GameSceneTests
             indicators.Cast<Transform>().Select(t => t.GetComponent<Image>().sprite.name));
         GameSession.Play("O");
         Assert.Equal("GoalWillFail", GoalSprite(panel, 0));
+    }
+
+    [Fact]
+    public void HighlightStartedWithoutAnAreaStopsAndClearsTheTargetableTiles()
+    {
+        GameSession.Start();
+        GameSession.Play("wait 6");
+        GameView view = GameSession.Find<GameView>();
+        view.StartHighlightSelectableTilesArea(GameSession.Find<GameManager>().HeroController.GetCurrentOccupiedTiles(), null, null);
+
+        IEnumerator stop = view.DoWaitStopHighlightArea();
+        while (stop.MoveNext())
+        {
+        }
+        Assert.Empty(view.TargetableTiles);
     }
 
     /// <summary>

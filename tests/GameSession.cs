@@ -36,12 +36,18 @@ public static class GameSession
     /// <summary>Host commands, returning what the game wrote to standard output meanwhile.</summary>
     public static string PlayAndLog(params string[] commands)
     {
+        return Log(() => Play(commands));
+    }
+
+    /// <summary>What the game wrote to standard output while the action ran.</summary>
+    public static string Log(Action action)
+    {
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         try
         {
-            Play(commands);
+            action();
         }
         finally
         {

@@ -1,9 +1,24 @@
+using System;
 using System.IO;
+using System.Runtime.Serialization;
 using UnityEngine;
 using Xunit;
 
 public class LevelSelectAndProgressTests
 {
+    /// <summary>Not a type of the game: counts how often a save file builds it.</summary>
+    [Serializable]
+    private class ForeignSave
+    {
+        public static int NbBuilt;
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            NbBuilt++;
+        }
+    }
+
     [Fact]
     public void LevelSelectChangesChapterCountsGoalsMovesHighlightAndLoadsThePickedLevel()
     {
@@ -30,6 +45,12 @@ public class LevelSelectAndProgressTests
         Transform levels = GameSession.Find<LevelSelectPage>().LevelsPanel.transform;
         Assert.Equal("Normal", levels.GetChild(0).GetComponent<Animator>().LastTrigger);
         Assert.Equal("Joystick Highlighted", levels.GetChild(1).GetComponent<Animator>().LastTrigger);
+
+        // Each level picture spins slowly: a little, under a degree, each frame.
+        Transform picture = levels.GetChild(0).GetComponent<LevelButtonController>().Image.transform;
+        float angle = picture.eulerAngles.z;
+        Engine.RunFrame();
+        Assert.InRange(Math.Abs((picture.eulerAngles.z - angle + 540f) % 360f - 180f), 0.01f, 1f);
 
         GameSession.Play("Space", "wait 2");
         Assert.Equal("GameScene", GameSession.SceneName);
@@ -58,6 +79,19 @@ public class LevelSelectAndProgressTests
         Assert.Equal(0f, UserDataManager.UserPreferences.MusicVolume);
         GameSession.Play("click PreviousButton");
         Assert.Equal("1/7", GameSession.TextOf("ObjectivesCounterText"));
+    }
+
+    [Fact]
+    public void SaveFileHoldingAnotherTypeIsNotBuiltAndThePlayerStartsAnew()
+    {
+        string saveFolder = GameSession.Start();
+        SaveGameHelper.Save(new ForeignSave(), SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.UserAppDataFilenameOrKey);
+
+        GameSession.Start(saveFolder);
+        GameSession.Play("wait 3");
+        Assert.Equal(0, ForeignSave.NbBuilt);
+        Assert.False(UserDataManager.UserAppData.HasFinishedLevel1);
+        Assert.Equal("I - 1", GameSession.TextOf("LevelNumberText"));
     }
 
     [Fact]

@@ -23,6 +23,9 @@ public class MolusTests
         Assert.Equal(2, bag.NbActions);
         Assert.Equal(1, BagIsFullWarnings());
         Assert.DoesNotContain(poolObjects, o => o.name == "MolusTargetFreeze");
+        // The refused one is destroyed after its depop; the bag keeps the other two.
+        GameSession.Play("wait 2");
+        Assert.Equal(2, Engine.RootGameObjects().SelectMany(root => root.GetComponentsInChildren<PoolObjectController>(true)).Count(o => o.name == "MolusTargetFreeze"));
     }
 
     [Fact]

@@ -15,6 +15,15 @@ public class TurnTests
         return GameSession.Find<GameManager>();
     }
 
+    /// <summary>From level 1-2, level select picks level 1-3.</summary>
+    private static GameManager StartLevel3()
+    {
+        StartLevel2();
+        GameSession.Play("L", "wait 2", "RightArrow", "Space", "wait 6");
+        Assert.Equal("I - 3", GameSession.TextOf("LevelNumberText"));
+        return GameSession.Find<GameManager>();
+    }
+
     /// <summary>Level 1-2's way to its portal, then the wait for the camera to reach pool 2.</summary>
     private static void TakePortalOfLevel2()
     {
@@ -34,10 +43,7 @@ public class TurnTests
     [Fact]
     public void ComputerTurnMovesPlungerBomberBoyAndEmittedFishAfterEachPlayerTurn()
     {
-        StartLevel2();
-        GameSession.Play("L", "wait 2", "RightArrow", "Space", "wait 6");
-        Assert.Equal("I - 3", GameSession.TextOf("LevelNumberText"));
-        GameManager game = GameSession.Find<GameManager>();
+        GameManager game = StartLevel3();
         NPCController plunger = NPC(game, 1, "NPCPlunger");
         NPCController bomberBoy = NPC(game, 1, "NPCBomberBoy");
 
@@ -60,6 +66,41 @@ public class TurnTests
         GameSession.Play("UpArrow", "wait 2");
         AssertAt(2, 5, plunger.CurrentCoordinates);
         AssertAt(4, 3, fish.CurrentCoordinates);
+    }
+
+    [Fact]
+    public void DisabledEmitterSkipsItsTurnsAndEmitsAgainOnceEnabled()
+    {
+        GameManager game = StartLevel3();
+        EmitterBaseBehaviour emitter = game.NPCControllers[1].Select(npc => npc.gameObject.GetComponentInChildren<EmitterBaseBehaviour>()).Single(e => e != null);
+
+        emitter.enabled = false;
+        GameSession.Play("UpArrow", "wait 2");
+        Assert.Empty(game.FloatingObjectControllers[1]);
+
+        emitter.enabled = true;
+        GameSession.Play("UpArrow", "wait 2");
+        Assert.Equal("MovingMolusFish", game.FloatingObjectControllers[1].Single().name);
+    }
+
+    [Fact]
+    public void BouncedBackFishGoesBackToItsTileInAPoolLayerOffTheOrigin()
+    {
+        GameManager game = StartLevel3();
+        GameSession.Play("UpArrow", "wait 2");
+        PoolObjectController fish = game.FloatingObjectControllers[1].Single();
+        Vector3 start = fish.GlobalTransform.localPosition;
+        GameView view = GameSession.Find<GameView>();
+        view.PoolLayer.transform.position = new Vector3(3f, 2f, 0f);
+
+        fish.WillCompleteMove = true;
+        fish.ForseenCoordinates = new TileCoordinates(5, 3);
+        fish.ForseenDirection = DirectionEnum.Left;
+        fish.ForseenBounceBackFromFrontalCrash = BounceBackTypeEnum.BounceBackAndWait;
+        view.StartCoroutine(fish.gameObject.GetComponentInChildren<MoveablePoolObjectBehaviour>().DoWaitMove(view));
+        GameSession.Play("wait 2");
+        Assert.Equal(start, fish.GlobalTransform.localPosition);
+        AssertAt(6, 3, fish.CurrentCoordinates);
     }
 
     [Fact]

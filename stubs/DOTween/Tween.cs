@@ -79,7 +79,9 @@ namespace DG.Tweening
             {
                 loop = (int)Math.Floor(t / Duration);
                 progress = t / Duration - loop;
-                if (Loops >= 0 && loop >= Loops)
+                // At the full duration a finite tween is at its very end, whatever the rounding of
+                // delay plus loops.
+                if (Loops >= 0 && (loop >= Loops || time >= FullDuration))
                 {
                     loop = Loops - 1;
                     progress = 1f;
