@@ -550,9 +550,7 @@ public class GameManager : MonoBehaviour
                 {
                     foreach (var floatingItem in pool.Items)
                     {
-                        var type = floatingItem.Entity.EntityType;
-
-                        switch (type)
+                        switch (floatingItem.Entity.EntityType)
                         {
                             case EntityTypeEnum.Object:
                                 FloatingObjectControllers[pool.Id].Add(_gameView.SetupControlledItem<PoolObjectController, PoolObject>(floatingItem as PoolObject));
@@ -1324,11 +1322,9 @@ public class GameManager : MonoBehaviour
         {
             // An NPC that stays still or bounces back keeps its item direction; only a real move
             // uses the forseen direction.
-            var direction = moveable.HasMoveableAIBehaviour && moveable.ForseenCoordinates != null && moveable.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.None
+            return moveable.HasMoveableAIBehaviour && moveable.ForseenCoordinates != null && moveable.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.None
                 ? moveable.ForseenDirection
                 : moveable.Item.Direction;
-
-            return direction;
         };
 
         // adding torso size offset on rearranged sprite scale (little)
@@ -1478,10 +1474,9 @@ public class GameManager : MonoBehaviour
 
         // Cases are picked by how many NPCs face the leading direction; inside each case,
         // npcsToRearrange.Count tells how many outer NPCs there are.
-        var npcCount = leadingControllers.Count;
         Predicate<DirectionEnum> done;
 
-        switch (npcCount)
+        switch (leadingControllers.Count)
         {
             case 4:
                 AddOffsetForward.Invoke(leadingControllers[0]);
