@@ -1474,7 +1474,7 @@ public class GameManager : MonoBehaviour
 
         // Cases are picked by how many NPCs face the leading direction; inside each case,
         // npcsToRearrange.Count tells how many outer NPCs there are.
-        Predicate<DirectionEnum> done;
+        Predicate<DirectionEnum> isUpOrRight;
 
         switch (leadingControllers.Count)
         {
@@ -1483,9 +1483,9 @@ public class GameManager : MonoBehaviour
 
                 // For Up or Right, index 1 goes to the right split side; for Down or Left the
                 // indices swap, so the same screen side stays right.
-                done = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 1 : 2], true);
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 2 : 1], false);
+                isUpOrRight = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 1 : 2], true);
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 2 : 1], false);
 
                 AddOffsetBackward.Invoke(leadingControllers[3]);
 
@@ -1503,12 +1503,12 @@ public class GameManager : MonoBehaviour
                 {
                     AddOffsetForward.Invoke(leadingControllers[0]);
 
-                    done = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
-                    AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 0 : 1], true);
+                    isUpOrRight = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
+                    AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 0 : 1], true);
 
                     AddOffsetForward.Invoke(leadingControllers[1]);
 
-                    AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 1 : 0], false);
+                    AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 1 : 0], false);
 
                     AddOffsetBackward.Invoke(leadingControllers[2]);
 
@@ -1522,9 +1522,9 @@ public class GameManager : MonoBehaviour
 
                 AddOffsetForward.Invoke(leadingControllers[0]);
 
-                done = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 1 : 2], true);
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 2 : 1], false);
+                isUpOrRight = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 1 : 2], true);
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 2 : 1], false);
 
                 var comparedDirection = GameDataHelper.CompareDirection(GetForseenOrDefaultDirection.Invoke(outterControllers[0]),
                     leadingDirection);
@@ -1546,9 +1546,9 @@ public class GameManager : MonoBehaviour
                 break;
 
             case 2:
-                done = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 0 : 1], true);
-                AddOffsetOnSplitSide.Invoke(leadingControllers[done.Invoke(leadingDirection) ? 1 : 0], false);
+                isUpOrRight = e => e == DirectionEnum.Up || e == DirectionEnum.Right;
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 0 : 1], true);
+                AddOffsetOnSplitSide.Invoke(leadingControllers[isUpOrRight.Invoke(leadingDirection) ? 1 : 0], false);
 
                 // handling Tile3 case of 2 overlaping controllers on rearrange preparations
                 if (npcsToRearrange.Count == 3)
@@ -1556,10 +1556,10 @@ public class GameManager : MonoBehaviour
                     AddOffsetForward.Invoke(leadingControllers[0]);
                     AddOffsetForward.Invoke(leadingControllers[1]);
 
-                    var comparedDirection2 = GameDataHelper.CompareDirection(GetForseenOrDefaultDirection.Invoke(outterControllers[0]),
+                    var comparedOutterController = GameDataHelper.CompareDirection(GetForseenOrDefaultDirection.Invoke(outterControllers[0]),
                         leadingDirection);
 
-                    if (comparedDirection2 == DirectionComparisonEnum.Reverse)
+                    if (comparedOutterController == DirectionComparisonEnum.Reverse)
                     {
                         AddOffsetForward.Invoke(outterControllers[0]);
                         // Facing the leaders head on, the outer NPC gets only a forward offset and
@@ -1567,7 +1567,7 @@ public class GameManager : MonoBehaviour
                         break;
                     }
 
-                    AddOffsetOnSplitSide.Invoke(outterControllers[0], comparedDirection2 == DirectionComparisonEnum.CounterClockWise);
+                    AddOffsetOnSplitSide.Invoke(outterControllers[0], comparedOutterController == DirectionComparisonEnum.CounterClockWise);
 
                     SetSortingOrder.Invoke(leadingControllers[0], 0);
                     SetSortingOrder.Invoke(leadingControllers[1], 0);
@@ -1590,10 +1590,10 @@ public class GameManager : MonoBehaviour
 
                     if (outtersComparison == DirectionComparisonEnum.Same)
                     {
-                        // Reuses the done predicate set earlier in this case, so the outer pair
-                        // splits the same way as the leaders.
-                        AddOffsetOnSplitSide.Invoke(outterControllers[done.Invoke(leadingDirection) ? 0 : 1], true);
-                        AddOffsetOnSplitSide.Invoke(outterControllers[done.Invoke(leadingDirection) ? 1 : 0], false);
+                        // Reuses the isUpOrRight predicate set earlier in this case, so the outer
+                        // pair splits the same way as the leaders.
+                        AddOffsetOnSplitSide.Invoke(outterControllers[isUpOrRight.Invoke(leadingDirection) ? 0 : 1], true);
+                        AddOffsetOnSplitSide.Invoke(outterControllers[isUpOrRight.Invoke(leadingDirection) ? 1 : 0], false);
 
                         // if both are in totally inverted orientation
                         if (inverseLeaderDirectionController1)
