@@ -1274,15 +1274,15 @@ public class GameManager : MonoBehaviour
         // NPC wait in the next pass.
         forseeingControllers.RemoveAll(e => e.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.BounceBackAndGetDestroyed);
 
-        foreach (var npcController in forseeingControllers)
+        foreach (var poolObjectController in forseeingControllers)
         {
-            if (npcController is IMoveablePoolObjectController)
+            if (poolObjectController is IMoveablePoolObjectController)
             {
                 foreach (var otherNpcController in forseeingControllers)
                 {
                     if (otherNpcController is IMoveableNPCController)
                     {
-                        if (areInFrontalCrashPredicate.Invoke(npcController, otherNpcController))
+                        if (areInFrontalCrashPredicate.Invoke(poolObjectController, otherNpcController))
                         {
                             otherNpcController.ForseenBounceBackFromFrontalCrash = BounceBackTypeEnum.BounceBackAndWait;
                         }
@@ -1819,11 +1819,11 @@ public class GameManager : MonoBehaviour
             // detecting overcrowds of npc who can move
             if (npcController.HasMoveableAIBehaviour && !npcController.IsThreateningCharacter)
             {
-                var forseenOccupiedTiles = npcController.GetCurrentOccupiedTiles();
+                var occupiedTiles = npcController.GetCurrentOccupiedTiles();
 
-                if (!charactersTiles.Contains(forseenOccupiedTiles[0]))
+                if (!charactersTiles.Contains(occupiedTiles[0]))
                 {
-                    charactersTiles.Add(forseenOccupiedTiles[0]);
+                    charactersTiles.Add(occupiedTiles[0]);
                 }
             }
         }
