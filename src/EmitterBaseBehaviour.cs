@@ -119,10 +119,10 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 		{
 			return;
 		}
-		MultipleSpritesController[] componentsInChildren = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-		foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		foreach (MultipleSpritesController spriteController in spriteControllers)
 		{
-			multipleSpritesController.PlaySequence(EmissionNbImages, EmissionDuration);
+			spriteController.PlaySequence(EmissionNbImages, EmissionDuration);
 		}
 		_emitterState = EmitterBaseStateEnum.IsEmitting;
 		Emit();
@@ -157,11 +157,11 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 			break;
 		case EmitterBaseStateEnum.PreparingToEmit:
 		{
-			MultipleSpritesController[] componentsInChildren = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-			foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+			MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+			foreach (MultipleSpritesController spriteController in spriteControllers)
 			{
 				// One visible preparing step before the next turn start emits.
-				multipleSpritesController.GoToNextSprite(1f);
+				spriteController.GoToNextSprite(1f);
 			}
 			_emitterState = EmitterBaseStateEnum.WillEmit;
 			break;
@@ -196,10 +196,10 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 		_registeredEmittedController = null;
 		if (DepoppingImageIndex != -1)
 		{
-			MultipleSpritesController[] componentsInChildren = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-			foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+			MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+			foreach (MultipleSpritesController spriteController in spriteControllers)
 			{
-				multipleSpritesController.ForceCurrentsprite(DepoppingImageIndex, 1f);
+				spriteController.ForceCurrentsprite(DepoppingImageIndex, 1f);
 			}
 		}
 		if (e.DepopType == PoolObjectDepopTypeEnum.SelfRequest)
@@ -229,21 +229,21 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 
 	private void StopEmitter()
 	{
-		MultipleSpritesController[] componentsInChildren = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		for (int i = 0; i < spriteControllers.Length; i++)
 		{
 			// The last sprite frame stands for the stopped look.
-			componentsInChildren[i].ForceCurrentsprite(componentsInChildren[i].Data.Length - 1, 1f);
+			spriteControllers[i].ForceCurrentsprite(spriteControllers[i].Data.Length - 1, 1f);
 		}
 		_emitterState = EmitterBaseStateEnum.Stopped;
 	}
 
 	private void LoopEmitter()
 	{
-		MultipleSpritesController[] componentsInChildren = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-		foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		foreach (MultipleSpritesController spriteController in spriteControllers)
 		{
-			multipleSpritesController.ForceCurrentsprite(0, 1f);
+			spriteController.ForceCurrentsprite(0, 1f);
 		}
 		// Restores the original skip count so each loop waits as long as the first emission.
 		base.NPCController.UpdateSkipXTurns(_initialControllerSkipXTurns);
