@@ -78,9 +78,9 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 	/// </summary>
 	private void InitializeEmitter()
 	{
-		if (base.NPCController != null)
+		if (NPCController != null)
 		{
-			_initialControllerSkipXTurns = base.NPCController.Item.SkipXTurns;
+			_initialControllerSkipXTurns = NPCController.Item.SkipXTurns;
 			if (_initialControllerSkipXTurns > 0)
 			{
 				_emitterState = EmitterBaseStateEnum.PreparingToEmit;
@@ -94,19 +94,19 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 
 	private void RegisterNPCController()
 	{
-		if (base.NPCController != null)
+		if (NPCController != null)
 		{
-			base.NPCController.OnTurnStartedEvent += NPCController_OnTurnStartedEvent;
-			base.NPCController.OnTurnEndedEvent += NPCController_OnTurnEndedEvent;
+			NPCController.OnTurnStartedEvent += NPCController_OnTurnStartedEvent;
+			NPCController.OnTurnEndedEvent += NPCController_OnTurnEndedEvent;
 		}
 	}
 
 	private void UnregisterNPCController()
 	{
-		if (base.NPCController != null)
+		if (NPCController != null)
 		{
-			base.NPCController.OnTurnStartedEvent -= NPCController_OnTurnStartedEvent;
-			base.NPCController.OnTurnEndedEvent -= NPCController_OnTurnEndedEvent;
+			NPCController.OnTurnStartedEvent -= NPCController_OnTurnStartedEvent;
+			NPCController.OnTurnEndedEvent -= NPCController_OnTurnEndedEvent;
 		}
 	}
 
@@ -119,7 +119,7 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 		{
 			return;
 		}
-		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		MultipleSpritesController[] spriteControllers = NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
 		foreach (MultipleSpritesController spriteController in spriteControllers)
 		{
 			spriteController.PlaySequence(EmissionNbImages, EmissionDuration);
@@ -131,7 +131,7 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 	protected virtual void NPCController_OnTurnEndedEvent(object sender, EventArgs e)
 	{
 		// Nothing advances while the controller still has turns to skip.
-		if (base.NPCController.Item.SkipXTurns != 0)
+		if (NPCController.Item.SkipXTurns != 0)
 		{
 			return;
 		}
@@ -157,7 +157,7 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 			break;
 		case EmitterBaseStateEnum.PreparingToEmit:
 		{
-			MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+			MultipleSpritesController[] spriteControllers = NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
 			foreach (MultipleSpritesController spriteController in spriteControllers)
 			{
 				// One visible preparing step before the next turn start emits.
@@ -196,7 +196,7 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 		_registeredEmittedController = null;
 		if (DepoppingImageIndex != -1)
 		{
-			MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+			MultipleSpritesController[] spriteControllers = NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
 			foreach (MultipleSpritesController spriteController in spriteControllers)
 			{
 				spriteController.ForceCurrentsprite(DepoppingImageIndex, 1f);
@@ -215,11 +215,11 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 	private void Emit()
 	{
 		Entity entity = new Entity(EmittedPrefab, EntityTypeEnum.Object);
-		TiledItem item = new TiledItem(entity, EmittedSpriteName, base.NPCController.CurrentCoordinates, 1, 1, base.NPCController.CurrentDirection, false);
+		TiledItem item = new TiledItem(entity, EmittedSpriteName, NPCController.CurrentCoordinates, 1, 1, NPCController.CurrentDirection, false);
 		PoolObject emitted = new PoolObject(item);
 		// One below the emitter so the emitted object draws behind it.
-		emitted.SortingOrder = base.NPCController.Item.SortingOrder - 1;
-		PoolObjectController newController = base.NPCController.EmitPoolObject(emitted);
+		emitted.SortingOrder = NPCController.Item.SortingOrder - 1;
+		PoolObjectController newController = NPCController.EmitPoolObject(emitted);
 		// None and LoopAfterEmission never wait on a depop, so the emitted object is not tracked.
 		if (LoopingMode != EmitterLoopingModeEnum.None && LoopingMode != EmitterLoopingModeEnum.LoopAfterEmission)
 		{
@@ -229,7 +229,7 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 
 	private void StopEmitter()
 	{
-		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		MultipleSpritesController[] spriteControllers = NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
 		for (int i = 0; i < spriteControllers.Length; i++)
 		{
 			// The last sprite frame stands for the stopped look.
@@ -240,13 +240,13 @@ public class EmitterBaseBehaviour : NPCBaseBehaviour
 
 	private void LoopEmitter()
 	{
-		MultipleSpritesController[] spriteControllers = base.NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+		MultipleSpritesController[] spriteControllers = NPCController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
 		foreach (MultipleSpritesController spriteController in spriteControllers)
 		{
 			spriteController.ForceCurrentsprite(0, 1f);
 		}
 		// Restores the original skip count so each loop waits as long as the first emission.
-		base.NPCController.UpdateSkipXTurns(_initialControllerSkipXTurns);
+		NPCController.UpdateSkipXTurns(_initialControllerSkipXTurns);
 		if (_initialControllerSkipXTurns > 0)
 		{
 			_emitterState = EmitterBaseStateEnum.PreparingToEmit;
