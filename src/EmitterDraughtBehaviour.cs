@@ -9,13 +9,13 @@ public class EmitterDraughtBehaviour : EmitterBaseBehaviour
 		base.NPCController_OnTurnEndedEvent(sender, e);
 		// The window sound plays on every turn end with no turns left to skip, whatever the
 		// emitter state.
-		if (base.NPCController.Item.SkipXTurns == 0)
+		if (NPCController.Item.SkipXTurns == 0)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag(ScriptableObjectsManager.Settings.GlobalControllersTag);
-			SoundManager component = GameObjectExtensionMethods.SafeGetComponent<SoundManager>(gameObject, true);
-			if (component != null)
+			GameObject globalControllers = GameObject.FindGameObjectWithTag(ScriptableObjectsManager.Settings.GlobalControllersTag);
+			SoundManager soundManager = globalControllers.SafeGetComponent<SoundManager>(true);
+			if (soundManager != null)
 			{
-				component.PlayWindowSound();
+				soundManager.PlayWindowSound();
 			}
 		}
 	}
