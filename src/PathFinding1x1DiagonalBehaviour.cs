@@ -18,10 +18,10 @@ public class PathFinding1x1DiagonalBehaviour : PathFindingBaseBehaviour
 		if (_currentPathFindingIndex == 0)
 		{
 			existsAlternative = false;
-			TileCoordinates item = new TileCoordinates(0, 0);
+			TileCoordinates origin = new TileCoordinates(0, 0);
 			// Clockwise and next direction Up gives one tile up, then one tile in the rotated
 			// direction.
-			return GameDataHelper.TransformCoordinates(GameDataHelper.TransformCoordinates(item, nextDirection), GameDataHelper.TransformDirection(nextDirection, (!IsClockwise) ? DirectionComparisonEnum.CounterClockWise : DirectionComparisonEnum.ClockWise));
+			return GameDataHelper.TransformCoordinates(GameDataHelper.TransformCoordinates(origin, nextDirection), GameDataHelper.TransformDirection(nextDirection, (!IsClockwise) ? DirectionComparisonEnum.CounterClockWise : DirectionComparisonEnum.ClockWise));
 		}
 		existsAlternative = false;
 		return null;
@@ -30,7 +30,7 @@ public class PathFinding1x1DiagonalBehaviour : PathFindingBaseBehaviour
 	public override DirectionEnum GetAutoNextDirectionWhenFailedToMoveInDirection(int currentMove, DirectionEnum failedDirection)
 	{
 		// Recovering after a blocked move is not supported with this pattern.
-		throw new Exception("RULE CONSISTENCY VIOLATION : A MoveableBehaviour that AttemptNewDirection cannot have a PathFinding1x1DiagonalBehaviour Component. Incriminated :" + base.gameObject.name);
+		throw new Exception("RULE CONSISTENCY VIOLATION : A MoveableBehaviour that AttemptNewDirection cannot have a PathFinding1x1DiagonalBehaviour Component. Incriminated :" + gameObject.name);
 	}
 
 	/// <summary>
