@@ -101,10 +101,10 @@ public class MoveableHeroBehaviour : AbstractMoveableBaseBehaviour
         DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
         if (comparison != DirectionComparisonEnum.Same)
         {
-            float moveDuration = Rotate90Duration;
+            float rotateDuration = Rotate90Duration;
             if (comparison == DirectionComparisonEnum.Reverse)
             {
-                moveDuration = Rotate180Duration;
+                rotateDuration = Rotate180Duration;
             }
             Tween rotateTween;
             // Rotation targets are absolute angles, with Up at 0, Left at 90, Right at -90 and
@@ -112,16 +112,16 @@ public class MoveableHeroBehaviour : AbstractMoveableBaseBehaviour
             switch (MoveableController.ForseenDirection)
             {
                 case DirectionEnum.Left:
-                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 90), moveDuration);
+                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 90), rotateDuration);
                     break;
                 case DirectionEnum.Right:
-                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, -90), moveDuration);
+                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, -90), rotateDuration);
                     break;
                 case DirectionEnum.Down:
-                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 180), moveDuration);
+                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 180), rotateDuration);
                     break;
                 default:
-                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 0), moveDuration);
+                    rotateTween = MoveableController.SpritesTransform.DORotate(new Vector3(0, 0, 0), rotateDuration);
                     break;
             }
             // The move tween is already running while the rotation is awaited, so the move plays
