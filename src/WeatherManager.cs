@@ -62,8 +62,7 @@ public class WeatherManager : MonoBehaviour
             // One roll per cycle. With WindPercent 0.25, about a quarter of the cycles are windy.
             float rand = Random.value;
 
-            LevelEnvironmentEnum currentLevelEnvironment = UserDataManager.CurrentLevelEnvironment;
-            switch (currentLevelEnvironment)
+            switch (UserDataManager.CurrentLevelEnvironment)
             {
                 case LevelEnvironmentEnum.River:
                     bool isWindy = rand < WindPercent;
