@@ -11,11 +11,9 @@ public class AboutPanel : OverBasePanel {
 
 
     void Awake () {
-        string versionString = "";
         // Application.version comes from the player settings, so the label follows the build
         // version.
-        versionString        = "Version " + UnityEngine.Application.version;
-        VersionText.text     = versionString;
+        VersionText.text     = "Version " + UnityEngine.Application.version;
         PublisherLogo.SetActive (false);
         ThanksText.SetActive (true);
     }
