@@ -9,20 +9,20 @@ public class PathFinding2x1BaseBehaviour : PathFindingBaseBehaviour
 	/// </summary>
 	public override TileCoordinates GetTransformationToGoToNextDirection(DirectionEnum currentDirection, DirectionEnum nextDirection, out bool existsAlternative, bool forceAlternative = false)
 	{
-		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(currentDirection, nextDirection);
-		if (directionComparisonEnum == DirectionComparisonEnum.Same || directionComparisonEnum == DirectionComparisonEnum.Reverse)
+		DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(currentDirection, nextDirection);
+		if (comparison == DirectionComparisonEnum.Same || comparison == DirectionComparisonEnum.Reverse)
 		{
 			return base.GetTransformationToGoToNextDirection(currentDirection, nextDirection, out existsAlternative, forceAlternative);
 		}
-		TileCoordinates item = new TileCoordinates();
-		TileCoordinates item2 = new TileCoordinates();
-		int num = PreviousDirRotationFactor;
+		TileCoordinates clockWiseOffset = new TileCoordinates();
+		TileCoordinates counterClockWiseOffset = new TileCoordinates();
+		int rotationFactor = PreviousDirRotationFactor;
 		existsAlternative = false;
-		if (num > 0)
+		if (rotationFactor > 0)
 		{
 			if (forceAlternative)
 			{
-				num--;
+				rotationFactor--;
 			}
 			else
 			{
@@ -34,26 +34,26 @@ public class PathFinding2x1BaseBehaviour : PathFindingBaseBehaviour
 		case DirectionEnum.Up:
 			// Example: factor 0, next factor 0, turning clockwise to Up gives (0,1);
 			// counter-clockwise gives (-1,1).
-			item = new TileCoordinates(0 - num, 1 + NextDirRotationFactor);
-			item2 = new TileCoordinates(-1 + num, 1 + NextDirRotationFactor);
+			clockWiseOffset = new TileCoordinates(0 - rotationFactor, 1 + NextDirRotationFactor);
+			counterClockWiseOffset = new TileCoordinates(-1 + rotationFactor, 1 + NextDirRotationFactor);
 			break;
 		case DirectionEnum.Left:
-			item = new TileCoordinates(0 - NextDirRotationFactor, 0 - num);
-			item2 = new TileCoordinates(0 - NextDirRotationFactor, -1 + num);
+			clockWiseOffset = new TileCoordinates(0 - NextDirRotationFactor, 0 - rotationFactor);
+			counterClockWiseOffset = new TileCoordinates(0 - NextDirRotationFactor, -1 + rotationFactor);
 			break;
 		case DirectionEnum.Down:
-			item = new TileCoordinates(-1 + num, 0 - NextDirRotationFactor);
-			item2 = new TileCoordinates(0 - num, 0 - NextDirRotationFactor);
+			clockWiseOffset = new TileCoordinates(-1 + rotationFactor, 0 - NextDirRotationFactor);
+			counterClockWiseOffset = new TileCoordinates(0 - rotationFactor, 0 - NextDirRotationFactor);
 			break;
 		case DirectionEnum.Right:
-			item = new TileCoordinates(1 + NextDirRotationFactor, -1 + num);
-			item2 = new TileCoordinates(1 + NextDirRotationFactor, 0 - num);
+			clockWiseOffset = new TileCoordinates(1 + NextDirRotationFactor, -1 + rotationFactor);
+			counterClockWiseOffset = new TileCoordinates(1 + NextDirRotationFactor, 0 - rotationFactor);
 			break;
 		}
-		if (directionComparisonEnum == DirectionComparisonEnum.ClockWise)
+		if (comparison == DirectionComparisonEnum.ClockWise)
 		{
-			return item;
+			return clockWiseOffset;
 		}
-		return item2;
+		return counterClockWiseOffset;
 	}
 }
