@@ -60,8 +60,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 	{
 		// Kills leftover tweens first so a previous scale or move cannot fight this one.
 		MoveableController.GlobalTransform.DOKill();
-		MultipleSpritesController[] componentsInChildren = MoveableController.GlobalTransform.GetComponentsInChildren<MultipleSpritesController>();
-		foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+		foreach (MultipleSpritesController multipleSpritesController in MoveableController.GlobalTransform.GetComponentsInChildren<MultipleSpritesController>())
 		{
 			multipleSpritesController.GoToNextSprite(StayPutDuration);
 		}
@@ -76,24 +75,23 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 	protected virtual IEnumerator DoWaitAnimationMoveToForseen(GameView gameView)
 	{
 		MoveableController.GlobalTransform.DOKill();
-		MultipleSpritesController[] componentsInChildren = MoveableController.GlobalTransform.GetComponentsInChildren<MultipleSpritesController>();
-		foreach (MultipleSpritesController multipleSpritesController in componentsInChildren)
+		foreach (MultipleSpritesController multipleSpritesController in MoveableController.GlobalTransform.GetComponentsInChildren<MultipleSpritesController>())
 		{
 			multipleSpritesController.GoToNextSprite(MoveDuration);
 		}
 		Vector3 newPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
-		DG.Tweening.Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(newPosition, MoveDuration).SetEase(Ease.InOutExpo);
+		Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(newPosition, MoveDuration).SetEase(Ease.InOutExpo);
 		// Compared before Item.Direction is updated, so this is the turn still to be made.
-		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-		if (directionComparisonEnum != DirectionComparisonEnum.Same)
+		DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
+		if (comparison != DirectionComparisonEnum.Same)
 		{
 			float duration = Rotate90Duration;
-			if (directionComparisonEnum == DirectionComparisonEnum.Reverse)
+			if (comparison == DirectionComparisonEnum.Reverse)
 			{
 				// A reverse turn is a half turn and gets the longer duration.
 				duration = Rotate180Duration;
 			}
-			DG.Tweening.Tween rotationTween;
+			Tween rotationTween;
 			switch (MoveableController.ForseenDirection)
 			{
 			case DirectionEnum.Left:
@@ -130,8 +128,8 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
 		float bounceBackScaleDuration = ScriptableObjectsManager.Settings.AnimationBounceBackScaleDuration;
 		Vector3 locScale = MoveableController.GlobalTransform.localScale;
 		// Squash widens x by 1.5 and halves y, then yoyos back to the original scale.
-		Vector3 vector = (locScale = new Vector3(1.5f * locScale.x, 0.5f * locScale.y, locScale.z));
-		Tween bounceBackScaleTween = MoveableController.GlobalTransform.DOScale(vector, bounceBackScaleDuration / 2f).SetLoops(2, LoopType.Yoyo).SetDelay(bounceBackMoveDuration / 2f);
+		locScale = new Vector3(1.5f * locScale.x, 0.5f * locScale.y, locScale.z);
+		Tween bounceBackScaleTween = MoveableController.GlobalTransform.DOScale(locScale, bounceBackScaleDuration / 2f).SetLoops(2, LoopType.Yoyo).SetDelay(bounceBackMoveDuration / 2f);
 		gameView.SoundManager.PlayNPCHitSound(2.5f);
 		// Delayed by one move plus the whole squash so the return starts after both have finished.
 		Tween bounceBackBackTween = MoveableController.GlobalTransform.DOLocalMove(startPos, bounceBackMoveDuration).SetEase(Ease.InOutExpo).SetDelay(bounceBackMoveDuration + bounceBackScaleDuration).SetEase(Ease.OutExpo);
