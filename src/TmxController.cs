@@ -529,27 +529,27 @@ public class TmxController : MonoBehaviourSingleton<TmxController>
             // starting at x = 0. A missing column throws KeyNotFoundException.
             for (int i = 0; i < goalAtCoord.Count; i++)
             {
-                AimedGoal meringue = goalAtCoord[i];
+                AimedGoal goal = goalAtCoord[i];
 
                 // Column 0 always becomes the swim-out goal. Later columns take the aims placed in
                 // the same column.
                 if (i <= 0)
                 {
-                    meringue.Aims.Add(new SwimOutAim());
+                    goal.Aims.Add(new SwimOutAim());
                 }
                 else
                 {
-                    int Case = 0;
-                    while (Case < poolObjectAtCoord[i].Count)
+                    int aimIndex = 0;
+                    while (aimIndex < poolObjectAtCoord[i].Count)
                     {
                         // Aims are added in Index order 0, 1, 2 and so on. Each index must appear
                         // exactly once in its column, or Single throws.
-                        IAim aim = poolObjectAtCoord[i].Single(e => e.Index == Case);
-                        meringue.Aims.Add(aim);
-                        Case++;
+                        IAim aim = poolObjectAtCoord[i].Single(e => e.Index == aimIndex);
+                        goal.Aims.Add(aim);
+                        aimIndex++;
                     }
                 }
-                _level.Goals.Add(meringue);
+                _level.Goals.Add(goal);
             }
         }
         else
@@ -1066,8 +1066,8 @@ public class TmxController : MonoBehaviourSingleton<TmxController>
                 //this one is also a bit tricky : we need to handle a potentially different size
                 //per individual image, so we extract the size from the tiled individual image
                 //and us it to override the default size of the tileset
-                width = (int)Math.Round((double)(tiledImage.Width.Value / (double)_tmxMap.TileWidth));
-                height = (int)Math.Round((double)(tiledImage.Height.Value / (double)_tmxMap.TileHeight));
+                width = (int)Math.Round(tiledImage.Width.Value / (double)_tmxMap.TileWidth);
+                height = (int)Math.Round(tiledImage.Height.Value / (double)_tmxMap.TileHeight);
             }
 
             // SingleOrDefault throws if two tiles share the same local id; finding none is
