@@ -9,7 +9,7 @@ public class PoolCharacterBaseBehaviour : MonoBehaviour
 	private void Awake()
 	{
 		// Looks only on this object itself, not its children.
-		_poolCharacterController = GameObjectExtensionMethods.SafeGetComponent<CharacterBaseController>(base.gameObject, useGetComponentInChildren: false);
-		DebugHelper.Log("HEYYYYYYYYYYYYYY !!! this is ME : PoolCharacterBaseBehaviour, i'm in use somewhere: " + base.gameObject.name, false, null);
+		_poolCharacterController = gameObject.SafeGetComponent<CharacterBaseController>(false);
+		DebugHelper.Log("HEYYYYYYYYYYYYYY !!! this is ME : PoolCharacterBaseBehaviour, i'm in use somewhere: " + gameObject.name);
 	}
 }
