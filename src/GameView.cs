@@ -169,10 +169,10 @@ public class GameView : MonoBehaviour
   /// </summary>
   public void SetEnvironementEffectsEnablement(bool isEnabled)
   {
-    foreach (var item in PoolLayer.transform)
+    foreach (Transform item in PoolLayer.transform)
     {
       // pool item wind effect
-      WindEffect windEffect = ((Transform)item).gameObject.SafeGetComponent<WindEffect>(false);
+      WindEffect windEffect = item.gameObject.SafeGetComponent<WindEffect>(false);
 
       if (windEffect != null)
       {
@@ -180,9 +180,9 @@ public class GameView : MonoBehaviour
       }
       
       // pool item shadow
-      if (((Transform)item).childCount > 0)
+      if (item.childCount > 0)
       {
-        GameObject childShadow = ((Transform)item).GetChild(0).gameObject;
+        GameObject childShadow = item.GetChild(0).gameObject;
 
         if (childShadow != null)
         {
