@@ -396,8 +396,7 @@ public class GameView : MonoBehaviour
     GameObject go = Instantiate(prefab);
     go.name = prefab.name;
     SetupUncontrolledItemGameObject(go, item, layer);
-    AbstractBasePopVisualBehaviour popableController = go.SafeGetComponent<AbstractBasePopVisualBehaviour>();
-    return popableController;
+    return go.SafeGetComponent<AbstractBasePopVisualBehaviour>();
   }
 
   /// <summary>
@@ -425,8 +424,7 @@ public class GameView : MonoBehaviour
     {
       TiledItem tiledItem = item as TiledItem;
       
-      Vector3 tiledItemPos = GameDataHelper.GetPositionFromTiledItem(tiledItem);
-      go.transform.localPosition = tiledItemPos;
+      go.transform.localPosition = GameDataHelper.GetPositionFromTiledItem(tiledItem);
 
       go.transform.localScale = new Vector3 (tiledItem.IsFlipped ? -1 : 1, 1f);
       go.transform.rotation = GameDataHelper.GetDefaultRotationFromDirection(tiledItem.Direction);
@@ -483,7 +481,7 @@ public class GameView : MonoBehaviour
       {
         GameZone.transform.DOKill();
         // After a 0.5 s shake, GameZone is tweened back to the origin to undo any leftover offset.
-        var shake = GameZone.transform.DOShakePosition(0.5f, new Vector3(shakeForce, shakeForce, 0f), 10).OnComplete(() => { GameZone.transform.DOMove(Vector3.zero, 0.1f); });
+        GameZone.transform.DOShakePosition(0.5f, new Vector3(shakeForce, shakeForce, 0f), 10).OnComplete(() => { GameZone.transform.DOMove(Vector3.zero, 0.1f); });
       }
 
       Player player = ReInput.players.GetPlayer(0);
