@@ -162,7 +162,7 @@ using UnityEngine;
 
             DirectionEnum autoForseenDirection = GetAutoNextDirection(currentMove);
             bool attemptNewDirection = true;
-            bool forbidMove = false;
+            bool isMoveAllowed = false;
             List<DirectionEnum> alreadyTriedDirections = new List<DirectionEnum>();
             forseenDirection = DirectionEnum.None;
             forseenCoordinates = null;
@@ -172,7 +172,7 @@ using UnityEngine;
             while (attemptNewDirection && !alreadyTriedDirections.Contains(autoForseenDirection))
             {
                 attemptNewDirection = false;
-                forbidMove = true;
+                isMoveAllowed = true;
                 forseenDirection = autoForseenDirection;
 
                 if (!IgnoreCorners && currentCornersOnTiles.Count > 0)
@@ -199,7 +199,7 @@ using UnityEngine;
                 // no other direction is tried.
                 if (forseenCoordinates == null)
                 {
-                    forbidMove = false;
+                    isMoveAllowed = false;
                 }
                 else
                 {
@@ -246,7 +246,7 @@ using UnityEngine;
                             }
                             // Stop and AttemptNewDirection both forbid this move; only
                             // AttemptNewDirection goes on to try another direction.
-                            forbidMove = false;
+                            isMoveAllowed = false;
                         }
                     }
 
@@ -261,7 +261,7 @@ using UnityEngine;
                             {
                                 attemptNewDirection = true;
                             }
-                            forbidMove = false;
+                            isMoveAllowed = false;
                         }
                     }
 
@@ -273,7 +273,7 @@ using UnityEngine;
                         {
                             attemptNewDirection = true;
                         }
-                        forbidMove = false;
+                        isMoveAllowed = false;
                     }
 
                     if (BehaviourOnStaticFloatingObjects != PathFindingOnObstacleEnum.Force && gameManager.ExistsStaticPoolObjectsOnTiles(newOccupiedTiles))
@@ -282,7 +282,7 @@ using UnityEngine;
                         {
                             attemptNewDirection = true;
                         }
-                        forbidMove = false;
+                        isMoveAllowed = false;
                     }
 
                     // The direction is marked as tried before choosing a new one, so the while
@@ -296,7 +296,7 @@ using UnityEngine;
                 }
             }
 
-            return forbidMove;
+            return isMoveAllowed;
         }
         else
         {
