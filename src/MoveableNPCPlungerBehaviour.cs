@@ -162,9 +162,9 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
                 if (MoveableController.NbCompletedMoves > 3)
                 {
                     // Add offset to sprites transform
-                    Vector3 localMove0 = new Vector3(MoveableController.OffsetXRearrange, MoveableController.OffsetYRearrange, 0);
-                    Tween offsetTween0 = MoveableController.SpritesTransform.DOLocalMove(localMove0, MoveDuration).SetEase(Ease.InOutExpo);
-                    yield return offsetTween0.WaitForCompletion();
+                    Vector3 plungeOffset = new Vector3(MoveableController.OffsetXRearrange, MoveableController.OffsetYRearrange, 0);
+                    Tween plungeOffsetTween = MoveableController.SpritesTransform.DOLocalMove(plungeOffset, MoveDuration).SetEase(Ease.InOutExpo);
+                    yield return plungeOffsetTween.WaitForCompletion();
                 }
 
                 yield return moveTween.WaitForCompletion();
@@ -177,8 +177,8 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
 
             case PlungerStateEnum.GettingOut:
                 // When getting out
-                MultipleSpritesController[] spritesControllers1 = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-                foreach (MultipleSpritesController spriteController in spritesControllers1)
+                MultipleSpritesController[] getOutSpriteControllers = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+                foreach (MultipleSpritesController spriteController in getOutSpriteControllers)
                 {
                     spriteController.PlaySequence(2, GetOutDuration);
                 }
@@ -188,12 +188,12 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
                 // With GetOutDuration 0.1, the first leg reaches 33% in 0.035 s; the second waits
                 // 0.01 s, then reaches 66% in 0.055 s, 0.1 s in total.
                 Vector3 localMove = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.33f);
-                Tween moveTween1 = MoveableController.GlobalTransform.DOLocalMove(localMove, GetOutDuration * 0.35f).SetEase(Ease.OutQuad);
-                yield return moveTween1.WaitForCompletion();
+                Tween getOutTween = MoveableController.GlobalTransform.DOLocalMove(localMove, GetOutDuration * 0.35f).SetEase(Ease.OutQuad);
+                yield return getOutTween.WaitForCompletion();
 
                 localMove = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.66f);
-                moveTween1 = MoveableController.GlobalTransform.DOLocalMove(localMove, GetOutDuration * 0.55f).SetDelay(GetOutDuration * 0.1f);
-                yield return moveTween1.WaitForCompletion();
+                getOutTween = MoveableController.GlobalTransform.DOLocalMove(localMove, GetOutDuration * 0.55f).SetDelay(GetOutDuration * 0.1f);
+                yield return getOutTween.WaitForCompletion();
                 break;
 
             case PlungerStateEnum.Swimming:
@@ -248,14 +248,14 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
                 }
 
                 // Move to new position
-                Vector3 localPosition0 = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
-                Tween moveTween0 = MoveableController.GlobalTransform.DOLocalMove(localPosition0, MoveDuration).SetEase(Ease.InOutExpo);
+                Vector3 swimDestination = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
+                Tween swimTween = MoveableController.GlobalTransform.DOLocalMove(swimDestination, MoveDuration).SetEase(Ease.InOutExpo);
 
                 // Add offset to sprites transform
                 Vector3 offset = new Vector3(MoveableController.OffsetXRearrange, MoveableController.OffsetYRearrange, 0);
                 Tween offsetTween = MoveableController.SpritesTransform.DOLocalMove(offset, MoveDuration).SetEase(Ease.InOutExpo);
 
-                yield return moveTween0.WaitForCompletion();
+                yield return swimTween.WaitForCompletion();
                 yield return offsetTween.WaitForCompletion();
 
                 yield return scaleTween.WaitForCompletion();
