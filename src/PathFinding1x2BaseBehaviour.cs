@@ -10,22 +10,22 @@ public class PathFinding1x2BaseBehaviour : PathFindingBaseBehaviour
 	/// </summary>
 	public override TileCoordinates GetTransformationToGoToNextDirection(DirectionEnum currentDirection, DirectionEnum nextDirection, out bool existsAlternative, bool forceAlternative)
 	{
-		DirectionComparisonEnum directionComparisonEnum = GameDataHelper.CompareDirection(currentDirection, nextDirection);
-		if (directionComparisonEnum == DirectionComparisonEnum.Same || directionComparisonEnum == DirectionComparisonEnum.Reverse)
+		DirectionComparisonEnum directionComparison = GameDataHelper.CompareDirection(currentDirection, nextDirection);
+		if (directionComparison == DirectionComparisonEnum.Same || directionComparison == DirectionComparisonEnum.Reverse)
 		{
 			return base.GetTransformationToGoToNextDirection(currentDirection, nextDirection, out existsAlternative, forceAlternative);
 		}
-		TileCoordinates item = new TileCoordinates();
-		TileCoordinates item2 = new TileCoordinates();
-		int num = PreviousDirRotationFactor;
+		TileCoordinates clockWiseOffset = new TileCoordinates();
+		TileCoordinates counterClockWiseOffset = new TileCoordinates();
+		int rotationFactor = PreviousDirRotationFactor;
 		existsAlternative = false;
 		// With a positive factor the caller may ask again with forceAlternative, which lowers the
 		// factor by one.
-		if (num > 0)
+		if (rotationFactor > 0)
 		{
 			if (forceAlternative)
 			{
-				num--;
+				rotationFactor--;
 			}
 			else
 			{
@@ -37,26 +37,26 @@ public class PathFinding1x2BaseBehaviour : PathFindingBaseBehaviour
 		case DirectionEnum.Up:
 			// Example: factor 1, next factor 0, turning clockwise to Up gives (0,0);
 			// counter-clockwise gives (1,0).
-			item = new TileCoordinates(1 - num, NextDirRotationFactor);
-			item2 = new TileCoordinates(num, NextDirRotationFactor);
+			clockWiseOffset = new TileCoordinates(1 - rotationFactor, NextDirRotationFactor);
+			counterClockWiseOffset = new TileCoordinates(rotationFactor, NextDirRotationFactor);
 			break;
 		case DirectionEnum.Left:
-			item = new TileCoordinates(-1 - NextDirRotationFactor, 1 - num);
-			item2 = new TileCoordinates(-1 - NextDirRotationFactor, num);
+			clockWiseOffset = new TileCoordinates(-1 - NextDirRotationFactor, 1 - rotationFactor);
+			counterClockWiseOffset = new TileCoordinates(-1 - NextDirRotationFactor, rotationFactor);
 			break;
 		case DirectionEnum.Down:
-			item = new TileCoordinates(num, -1 - NextDirRotationFactor);
-			item2 = new TileCoordinates(1 - num, -1 - NextDirRotationFactor);
+			clockWiseOffset = new TileCoordinates(rotationFactor, -1 - NextDirRotationFactor);
+			counterClockWiseOffset = new TileCoordinates(1 - rotationFactor, -1 - NextDirRotationFactor);
 			break;
 		case DirectionEnum.Right:
-			item = new TileCoordinates(NextDirRotationFactor, num);
-			item2 = new TileCoordinates(NextDirRotationFactor, 1 - num);
+			clockWiseOffset = new TileCoordinates(NextDirRotationFactor, rotationFactor);
+			counterClockWiseOffset = new TileCoordinates(NextDirRotationFactor, 1 - rotationFactor);
 			break;
 		}
-		if (directionComparisonEnum == DirectionComparisonEnum.ClockWise)
+		if (directionComparison == DirectionComparisonEnum.ClockWise)
 		{
-			return item;
+			return clockWiseOffset;
 		}
-		return item2;
+		return counterClockWiseOffset;
 	}
 }
