@@ -278,9 +278,9 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour
         // on over 1.8 to 2.8 s.
         particle.transform.localScale = Vector3.zero;
 
-        float grabiousParticleBonusStayDuration = 0.8f;
-        particle.transform.DOScale(finalRescaleScale, 0.2f).SetDelay(grabiousParticleBonusStayDuration-0.2f);
-        particle.transform.DOScale(0f, rescaleDelay + grabiousParticleBonusStayDuration).SetDelay(grabiousParticleBonusStayDuration).SetEase(Ease.InCirc);
+        float particleBonusStayDuration = 0.8f;
+        particle.transform.DOScale(finalRescaleScale, 0.2f).SetDelay(particleBonusStayDuration-0.2f);
+        particle.transform.DOScale(0f, rescaleDelay + particleBonusStayDuration).SetDelay(particleBonusStayDuration).SetEase(Ease.InCirc);
     }
 
     /// <summary>
