@@ -157,8 +157,8 @@ public class MolusBaseBehaviour : MonoBehaviour {
         yield return StartCoroutine(DoWaitAnimationThrow(gameView.GetInfo_HeroCoordinates(), targetTile, true, gameView)); // do the animation of throwing the molus
     }
 
-    public virtual bool CanTarget (NPCController pcc) {
-        return pcc.CanApplyMolusEffectOfMolus(this);
+    public virtual bool CanTarget (NPCController npc) {
+        return npc.CanApplyMolusEffectOfMolus(this);
     }
 
     /// <summary>
@@ -202,7 +202,7 @@ public class MolusBaseBehaviour : MonoBehaviour {
         }
       
         List<TileCoordinates> allTargetableCoordinates = new List<TileCoordinates>();
-        foreach(TileCoordinates heroCoordinates in sources) {
+        foreach(TileCoordinates sourceCoordinates in sources) {
 
             List<TileCoordinates> tempTargetableCoordinates;
 
@@ -210,29 +210,29 @@ public class MolusBaseBehaviour : MonoBehaviour {
             // and may repeat coordinates, which the merge below drops.
             switch(TargettableAreaShape) {
             case TargettableAreaShapeEnum.Circle:
-                tempTargetableCoordinates = GameDataHelper.GetCircleCoordsAround(heroCoordinates, Radius);
+                tempTargetableCoordinates = GameDataHelper.GetCircleCoordsAround(sourceCoordinates, Radius);
                 break;
             case TargettableAreaShapeEnum.Square:
-                tempTargetableCoordinates = GameDataHelper.GetSquareCoordsAround(heroCoordinates, Radius);
+                tempTargetableCoordinates = GameDataHelper.GetSquareCoordsAround(sourceCoordinates, Radius);
                 break;
             case TargettableAreaShapeEnum.Cross:
-                tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(heroCoordinates, Radius);
-                tempTargetableCoordinates.AddRange(GameDataHelper.GetVerticalCoordsAround(heroCoordinates, Radius));
+                tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(sourceCoordinates, Radius);
+                tempTargetableCoordinates.AddRange(GameDataHelper.GetVerticalCoordsAround(sourceCoordinates, Radius));
                 break;
             case TargettableAreaShapeEnum.DirectionLine:
                 if(GameDataHelper.IsHorizontal(sourceDirection)) {
-                    tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(heroCoordinates, Radius);
+                    tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(sourceCoordinates, Radius);
                 }
                 else {
-                    tempTargetableCoordinates = GameDataHelper.GetVerticalCoordsAround(heroCoordinates, Radius);
+                    tempTargetableCoordinates = GameDataHelper.GetVerticalCoordsAround(sourceCoordinates, Radius);
                 }
                 break;
             case TargettableAreaShapeEnum.SideLine:
                 if(GameDataHelper.IsVertical(sourceDirection)) {
-                    tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(heroCoordinates, Radius);
+                    tempTargetableCoordinates = GameDataHelper.GetHorizontalCoordsAround(sourceCoordinates, Radius);
                 }
                 else {
-                    tempTargetableCoordinates = GameDataHelper.GetVerticalCoordsAround(heroCoordinates, Radius);
+                    tempTargetableCoordinates = GameDataHelper.GetVerticalCoordsAround(sourceCoordinates, Radius);
                 }
                 break;
             default:
@@ -246,16 +246,16 @@ public class MolusBaseBehaviour : MonoBehaviour {
                 // are removed. For example, facing Right from x=5 keeps x=5 and drops x=4.
                 switch(sourceDirection) {
                     case DirectionEnum.Up:
-                        tempTargetableCoordinates.RemoveAll((e) => e.y < heroCoordinates.y);
+                        tempTargetableCoordinates.RemoveAll((e) => e.y < sourceCoordinates.y);
                         break;
                     case DirectionEnum.Down:
-                        tempTargetableCoordinates.RemoveAll((e) => e.y > heroCoordinates.y);
+                        tempTargetableCoordinates.RemoveAll((e) => e.y > sourceCoordinates.y);
                         break;
                     case DirectionEnum.Right:
-                        tempTargetableCoordinates.RemoveAll((e) => e.x < heroCoordinates.x);
+                        tempTargetableCoordinates.RemoveAll((e) => e.x < sourceCoordinates.x);
                         break;
                     case DirectionEnum.Left:
-                        tempTargetableCoordinates.RemoveAll((e) => e.x > heroCoordinates.x);
+                        tempTargetableCoordinates.RemoveAll((e) => e.x > sourceCoordinates.x);
                         break;
                 }
             }
