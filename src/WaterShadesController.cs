@@ -113,7 +113,7 @@ public class WaterShadesController: MonoBehaviour
                 }
 
                 // We always want its down part to face the direction
-                shade.transform.localRotation = SetShadeRotation(AutoRunDirection);
+                shade.transform.localRotation = GetShadeRotation(AutoRunDirection);
             }
 
             // Example: duration 4 with factor 0.3 gives between 2.8 and 5.2 seconds.
@@ -143,7 +143,7 @@ public class WaterShadesController: MonoBehaviour
         }
     }
 
-    private Quaternion SetShadeRotation(DirectionEnum direction)
+    private Quaternion GetShadeRotation(DirectionEnum direction)
     {
         switch (direction)
         {
