@@ -170,9 +170,7 @@ public static class SaveGameHelper
             }
             else if (container == SaveGameContainer.PlayerPrefs)
             {
-                string json = PlayerPrefs.GetString(filenameOrPlayerPrefsKey);
-
-                result = Deserialize<T>(format, json);
+                result = Deserialize<T>(format, PlayerPrefs.GetString(filenameOrPlayerPrefsKey));
             }
             else
             {
@@ -243,9 +241,9 @@ public static class SaveGameHelper
     {
         if (format == SaveGameFormat.Binary)
         {
-            byte[] binaryString = System.Convert.FromBase64String(data);
+            byte[] binaryData = System.Convert.FromBase64String(data);
             BinaryFormatter bf = new BinaryFormatter { Binder = new SaveGameBinder() };
-            using (System.IO.MemoryStream ms = new System.IO.MemoryStream(binaryString))
+            using (System.IO.MemoryStream ms = new System.IO.MemoryStream(binaryData))
             {
                 return (T)bf.Deserialize(ms);
             }
