@@ -58,9 +58,9 @@ namespace TiledSharp
                 var i = 0;
                 // Tile count follows the data, not height. Entries are trimmed, so line breaks are
                 // tolerated, but an empty entry makes uint.Parse throw.
-                foreach (var row in csv.Split(new[] { ',' }))
+                foreach (var entry in csv.Split(new[] { ',' }))
                 {
-                    var cur = uint.Parse(row.Trim());
+                    var cur = uint.Parse(entry.Trim());
                     // Index to coordinates: with width 10, entry 23 is (3,2).
                     var tile = new TmxLayerTile(cur, i % width, i / width);
                     Tiles.Add(tile);
