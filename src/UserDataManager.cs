@@ -108,9 +108,9 @@ public static class UserDataManager
         if (completion != null && completion.Completion != null)
         {
             _currentSaveVersion = completion.ResetVersion;
-            foreach (var mission2 in completion.Completion)
+            foreach (var levelCompletion in completion.Completion)
             {
-                _mission.SetCompletedGoals(mission2.ChapterNumber, mission2.LevelNumber, mission2.CompletedGoalUIds, true);
+                _mission.SetCompletedGoals(levelCompletion.ChapterNumber, levelCompletion.LevelNumber, levelCompletion.CompletedGoalUIds, true);
                     
             }
         }
@@ -189,17 +189,17 @@ public static class UserDataManager
                 _userAppData.LastVersionNbAlreadyCompletedAchievementCheck = Application.version;
                 
                 _achievementsManager.MustCheckForAlreadyCompletedAchievement = false;
-                bool hasCompletedEverySwimOutGoals = true;
+                bool hasCompletedEveryGoal = true;
                 int nbGoalsCompleted = 0;
-                for (int chapterIndexZeroBased = 1;
-                    chapterIndexZeroBased <= ScriptableObjectsManager.Settings.NbChapters;
-                    chapterIndexZeroBased++)
+                for (int chapterIndexOneBased = 1;
+                    chapterIndexOneBased <= ScriptableObjectsManager.Settings.NbChapters;
+                    chapterIndexOneBased++)
                 {
                     // Chapters are checked from 1 up to NbChapters inclusive.
-                    if (_mission.UserHasCompletedEverySwimOutGoalInChapter(chapterIndexZeroBased))
+                    if (_mission.UserHasCompletedEverySwimOutGoalInChapter(chapterIndexOneBased))
                     {
                         AchievementEnum? allSwimOutAchievement =
-                            GameDataHelper.GetAllSwimOutAchievementEnumForChapter(chapterIndexZeroBased);
+                            GameDataHelper.GetAllSwimOutAchievementEnumForChapter(chapterIndexOneBased);
 
                         if (allSwimOutAchievement != null)
                         {
@@ -207,11 +207,11 @@ public static class UserDataManager
                         }
                     }
 
-                    if (_mission.GetNumberOfGoalsCompletedInChapter(chapterIndexZeroBased) >=
-                        _mission.GetNumberOfGoalsInChapter(chapterIndexZeroBased))
+                    if (_mission.GetNumberOfGoalsCompletedInChapter(chapterIndexOneBased) >=
+                        _mission.GetNumberOfGoalsInChapter(chapterIndexOneBased))
                     {
                         AchievementEnum? allObjectiveAchievement =
-                            GameDataHelper.GetAllGoalAchievementEnumForChapter(chapterIndexZeroBased);
+                            GameDataHelper.GetAllGoalAchievementEnumForChapter(chapterIndexOneBased);
 
                         if (allObjectiveAchievement != null)
                         {
@@ -220,15 +220,15 @@ public static class UserDataManager
                     }
                     else
                     {
-                        // This flag is cleared when a chapter's goals are not all done, so it
-                        // really means every goal in every chapter, and it grants All_Objectives.
-                        hasCompletedEverySwimOutGoals = false;
+                        // Cleared when a chapter's goals are not all done; only every goal in
+                        // every chapter grants All_Objectives.
+                        hasCompletedEveryGoal = false;
                     }
 
-                    nbGoalsCompleted += _mission.GetNumberOfGoalsCompletedInChapter(chapterIndexZeroBased);
+                    nbGoalsCompleted += _mission.GetNumberOfGoalsCompletedInChapter(chapterIndexOneBased);
                 }
 
-                if (hasCompletedEverySwimOutGoals)
+                if (hasCompletedEveryGoal)
                 {
                     _achievementsManager.CompleteAchievement(AchievementEnum.All_Objectives);
                 }
