@@ -84,7 +84,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
     /// </summary>
     private void Awake()
     {
-        if (MonoBehaviourSingleton<SoundManager>.Instance != null)
+        if (Instance != null)
         {
             return;
         }
@@ -99,7 +99,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     public void PlayErrorSound(float pitch = 1)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Error, pitch);
+        Instance.PlaySound(Error, pitch);
     }
 
     public void PlaySwimSound()
@@ -107,182 +107,182 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
         // Random.Range with ints excludes the upper bound, so every index is valid; an empty array
         // makes the lookup throw.
         var swimIndex = Random.Range(0, Swim.Length);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Swim[swimIndex]);
+        Instance.PlaySound(Swim[swimIndex]);
     }
 
     public void PlaySmallHitSound(float pitch = 1)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SmallNPCHit, pitch);
+        Instance.PlaySound(SmallNPCHit, pitch);
     }
 
     public void PlayHitSound(float pitch = 1)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(NPCHit, pitch);
+        Instance.PlaySound(NPCHit, pitch);
     }
 
     public void PlayNPCHitSound(float pitch = 1)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayHitSound(pitch);
+        Instance.PlayHitSound(pitch);
         var hitIndex = Random.Range(0, ShoutHit.Length);
         // The shout follows the impact sound by 0.1 s.
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(ShoutHit[hitIndex], 0.1f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(ShoutHit[hitIndex], 0.1f));
     }
 
     public void PlayButtonClickedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ButtonClicked);
+        Instance.PlaySound(ButtonClicked);
     }
 
     public void PlayPickedUpSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(PickedUp);
+        Instance.PlaySound(PickedUp);
     }
 
     public void PlayDumpSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Dump);
+        Instance.PlaySound(Dump);
     }
 
     public void PlayWhistleSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Whistle);
+        Instance.PlaySound(Whistle);
     }
 
     public void PlayBubbleSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Bubble);
+        Instance.PlaySound(Bubble);
     }
 
     public void PlayShoutDrownSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ShoutDrown);
+        Instance.PlaySound(ShoutDrown);
     }
 
     public void PlayFreezeSound()
     {
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(Freeze, 0.2f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(Freeze, 0.2f));
     }
 
     public void PlaySpeedBoostSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SpeedBoost);
+        Instance.PlaySound(SpeedBoost);
     }
 
     public void PlayWatergunSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Watergun);
+        Instance.PlaySound(Watergun);
     }
 
     public void PlayThrowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Throw);
+        Instance.PlaySound(Throw);
     }
 
     public void PlayThrowOnWaterSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ThrowOnWater);
+        Instance.PlaySound(ThrowOnWater);
     }
 
     public void PlayPlungerSound(float pitch = 1)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Plunger, pitch);
+        Instance.PlaySound(Plunger, pitch);
     }
 
     public void PlayFishermanSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Fisherman);
+        Instance.PlaySound(Fisherman);
     }
 
     public void PlayBomberboySound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Bomberboy);
+        Instance.PlaySound(Bomberboy);
     }
 
     public void PlayBoomerangSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Boomerang);
+        Instance.PlaySound(Boomerang);
     }
 
     public void PlayRicochetThrowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(RicochetThrow);
+        Instance.PlaySound(RicochetThrow);
     }
 
     public void PlayRicochetSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Ricochet);
+        Instance.PlaySound(Ricochet);
     }
 
     public void PlayWindowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Window);
+        Instance.PlaySound(Window);
     }
 
     public void PlayDraughtSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Draught);
+        Instance.PlaySound(Draught);
     }
 
     public void PlayFishSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Fish);
+        Instance.PlaySound(Fish);
     }
 
     public void PlayCrabSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Crab);
+        Instance.PlaySound(Crab);
     }
 
     public void PlayWaveSound(bool isAscending)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(isAscending ? WaveAscending : WaveDescending);
+        Instance.PlaySound(isAscending ? WaveAscending : WaveDescending);
     }
 
     public void PlayTookPortalSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(TookPortal);
+        Instance.PlaySound(TookPortal);
     }
 
     public void PlayPickFloatingObjectSound()
     {
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(PickFloatingObject, 0.2f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(PickFloatingObject, 0.2f));
     }
 
     public void PlayCampfireSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Campfire);
+        Instance.PlaySound(Campfire);
     }
 
     public void PlayWindSound()
     {
         // The wind sound starts 5 s after the call.
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(Wind, 5f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(Wind, 5f));
     }
 
     public void PlayThrowableMolusActivatedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ThrowableMolusActivated);
+        Instance.PlaySound(ThrowableMolusActivated);
     }
 
     public void PlayMolusThrownSound()
     {
         var molusThrowIndex = Random.Range(0, MolusThrown.Length);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(MolusThrown[molusThrowIndex]);
+        Instance.PlaySound(MolusThrown[molusThrowIndex]);
     }
 
     public void PlayNotThrowableMolusActivatedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(NotThrowableMolusActivated);
+        Instance.PlaySound(NotThrowableMolusActivated);
     }
 
     public void PlayOnPortalSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(OnPortal);
+        Instance.PlaySound(OnPortal);
     }
 
     public void PlayOnLadderSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(OnLadder);
+        Instance.PlaySound(OnLadder);
     }
 
     #endregion
@@ -291,21 +291,21 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     public void SwitchToMusic()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.StopRandomSounds();
+        Instance.StopRandomSounds();
         // Cleared before anything else so a PlayRandomSounds loop waiting on a delay ends at its
         // next check.
         _isPlayingAmbience = false;
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayMusic();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeInMusic();
+        Instance.PlayMusic();
+        Instance.FadeInMusic();
         // Ambience stops, and PlayAmbience starts a fresh loop when _isPlayingAmbience is false.
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeOutAmbience();
+        Instance.FadeOutAmbience();
     }
 
     public void SwitchToAmbience()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayAmbience();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeOutMusic();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeInAmbience();
+        Instance.PlayAmbience();
+        Instance.FadeOutMusic();
+        Instance.FadeInAmbience();
 
         _isPlayingAmbience = true;
     }
@@ -341,12 +341,12 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
                     ambience = AmbienceSea;
                     break;
             }
-            MonoBehaviourSingleton<SoundManager>.Instance.PlayAmbienceLoopFromRandomPosition(ambience);
+            Instance.PlayAmbienceLoopFromRandomPosition(ambience);
         }
-        MonoBehaviourSingleton<SoundManager>.Instance.StopRandomSounds();
+        Instance.StopRandomSounds();
         // Started before SwitchToAmbience sets _isPlayingAmbience; the loop's one-second initial
         // wait lets the flag become true first.
-        _randomSoundsCoroutine = StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.PlayRandomSounds());
+        _randomSoundsCoroutine = StartCoroutine(Instance.PlayRandomSounds());
     }
 
     private void StopRandomSounds()
@@ -521,7 +521,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
             // A single-instance sound stays locked for its full clip length; others for their own
             // LockDuration.
             var lockDuration = sound.SingleInstance ? sound.Clip.clip.length : sound.LockDuration;
-            StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.UnlockSoundAfterDuration(sound, lockDuration));
+            StartCoroutine(Instance.UnlockSoundAfterDuration(sound, lockDuration));
 
             // Locking after starting the coroutine is fine because the unlock happens only after
             // its wait.
@@ -545,7 +545,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
     private IEnumerator DoPlaySoundAfterDelay(Sound sound, float delay)
     {
         yield return new WaitForSeconds(delay);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(sound);
+        Instance.PlaySound(sound);
     }
 
     private IEnumerator UnlockSoundAfterDuration(Sound sound, float duration)
