@@ -150,8 +150,7 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
     {
         if (MoveableController.NbCompletedMoves == 2)
         {
-            DirectionEnum result = GameDataHelper.TransformDirection(Moveable.CurrentDirection, DirectionComparisonEnum.Reverse);
-            return result;
+            return GameDataHelper.TransformDirection(Moveable.CurrentDirection, DirectionComparisonEnum.Reverse);
         }
 
         return base.GetAutoNextDirection(currentMove);
@@ -198,11 +197,11 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
 
             case NPCBomberBoyStateEnum.WillBomb:
                 // When getting in the bomb effect
-                Vector3 localPosition2 = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
-                Tween moveTween0 = MoveableController.GlobalTransform.DOLocalMove(localPosition2, MoveDuration).SetEase(Ease.InOutExpo);
+                Vector3 bombLocalPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
+                Tween bombMoveTween = MoveableController.GlobalTransform.DOLocalMove(bombLocalPosition, MoveDuration).SetEase(Ease.InOutExpo);
 
-                MultipleSpritesController[] spritesControllers0 = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-                foreach (MultipleSpritesController spriteController in spritesControllers0)
+                MultipleSpritesController[] bombSpritesControllers = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+                foreach (MultipleSpritesController spriteController in bombSpritesControllers)
                 {
                     spriteController.GoToNextSprite(MoveDuration);
                 }
@@ -210,7 +209,7 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
                 gameView.SoundManager.PlayBomberboySound();
                 GameObject.Instantiate(ScriptableObjectsManager.PrefabLibrary.SplashParticleSystem, MoveableController.GlobalTransform, false);
 
-                yield return moveTween0.WaitForCompletion();
+                yield return bombMoveTween.WaitForCompletion();
                 // The shake starts only after the fall tween completes so it lines up with the
                 // landing, and it runs without being waited on.
                 StartCoroutine(gameView.DoAnimationShakeGameZone());
@@ -220,8 +219,8 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
             // toward it.
             case NPCBomberBoyStateEnum.GettingOut:
                 // When getting out
-                MultipleSpritesController[] spritesControllers1 = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-                foreach (MultipleSpritesController spriteController in spritesControllers1)
+                MultipleSpritesController[] getOutSpritesControllers = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+                foreach (MultipleSpritesController spriteController in getOutSpritesControllers)
                 {
                     spriteController.PlaySequence(2, GetOutDuration);
                 }
@@ -229,15 +228,15 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
                 // get out of the water with style
                 Vector3 unreachableDestination = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
                 // With GetOutDuration 0.1, this first leg covers 33% of the way in 0.02 s.
-                Vector3 localMove0 = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.33f);
-                Tween moveTween1 = MoveableController.GlobalTransform.DOLocalMove(localMove0, GetOutDuration * 0.2f).SetEase(Ease.OutQuad);
-                yield return moveTween1.WaitForCompletion();
+                Vector3 getOutLocalPosition = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.33f);
+                Tween getOutMoveTween = MoveableController.GlobalTransform.DOLocalMove(getOutLocalPosition, GetOutDuration * 0.2f).SetEase(Ease.OutQuad);
+                yield return getOutMoveTween.WaitForCompletion();
 
-                localMove0 = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.8f);
+                getOutLocalPosition = Vector3.Lerp(GameDataHelper.GetPositionFromTiledItem(MoveableController.Item), unreachableDestination, 0.8f);
                 // The second leg waits 0.04 s, then moves to 80% in 0.04 s, so the whole climb
                 // takes 0.1 s, equal to GetOutDuration.
-                moveTween1 = MoveableController.GlobalTransform.DOLocalMove(localMove0, GetOutDuration * 0.4f).SetDelay(GetOutDuration * 0.4f);
-                yield return moveTween1.WaitForCompletion();
+                getOutMoveTween = MoveableController.GlobalTransform.DOLocalMove(getOutLocalPosition, GetOutDuration * 0.4f).SetDelay(GetOutDuration * 0.4f);
+                yield return getOutMoveTween.WaitForCompletion();
                 break;
 
             default:
@@ -247,8 +246,8 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
                     StartCoroutine(MoveableController.WaterShadesController.DoShadeEffect(2));
                 }
 
-                MultipleSpritesController[] spritesControllers2 = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
-                foreach (MultipleSpritesController spriteController in spritesControllers2)
+                MultipleSpritesController[] swimSpritesControllers = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
+                foreach (MultipleSpritesController spriteController in swimSpritesControllers)
                 {
                     spriteController.GoToNextSprite(MoveDuration);
                 }
@@ -295,12 +294,12 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
                 }
 
                 // Move to new position
-                Vector3 localPosition3 = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
+                Vector3 swimLocalPosition = GameDataHelper.GetTiledItemPositionAtCoordAndDirection(MoveableController.Item.Width, MoveableController.Item.Height, MoveableController.ForseenCoordinates, MoveableController.ForseenDirection);
                 // The move starts only after the rotation finishes, while the scale tween has been
                 // running since before the turn.
-                Tween moveTween2 = MoveableController.GlobalTransform.DOLocalMove(localPosition3, MoveDuration).SetEase(Ease.InOutExpo);
+                Tween swimMoveTween = MoveableController.GlobalTransform.DOLocalMove(swimLocalPosition, MoveDuration).SetEase(Ease.InOutExpo);
 
-                yield return moveTween2.WaitForCompletion();
+                yield return swimMoveTween.WaitForCompletion();
 
                 yield return scaleTween.WaitForCompletion();
                 break;
