@@ -75,7 +75,7 @@ public class MoveableMolusRicochetBehaviour : MoveableDepopablePoolObjectBehavio
         //Stop trail
         if (MoveableController.NbCompletedMoves >= 5)
         {
-            ParticleSystem trail = gameObject.gameObject.GetComponentInChildren<ParticleSystem>();
+            ParticleSystem trail = gameObject.GetComponentInChildren<ParticleSystem>();
             if (trail != null)
             {
                 trail.Stop();
