@@ -145,25 +145,25 @@ public class MoveableMolusBoomerangBehaviour : MoveableDepopablePoolObjectBehavi
         DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
         if (comparison != DirectionComparisonEnum.Same)
         {
-            float moveDuration = Rotate90Duration;
+            float rotateDuration = Rotate90Duration;
             if (comparison == DirectionComparisonEnum.Reverse)
             {
-                moveDuration = Rotate180Duration;
+                rotateDuration = Rotate180Duration;
             }
             Tween rotateTween;
             switch (MoveableController.ForseenDirection)
             {
                 case DirectionEnum.Left:
-                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 90), moveDuration);
+                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 90), rotateDuration);
                     break;
                 case DirectionEnum.Right:
-                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, -90), moveDuration);
+                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, -90), rotateDuration);
                     break;
                 case DirectionEnum.Down:
-                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 180), moveDuration);
+                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 180), rotateDuration);
                     break;
                 default:
-                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 0), moveDuration);
+                    rotateTween = MoveableController.GlobalTransform.DORotate(new Vector3(0, 0, 0), rotateDuration);
                     break;
             }
             yield return rotateTween.WaitForCompletion();

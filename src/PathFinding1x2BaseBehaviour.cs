@@ -10,8 +10,8 @@ public class PathFinding1x2BaseBehaviour : PathFindingBaseBehaviour
 	/// </summary>
 	public override TileCoordinates GetTransformationToGoToNextDirection(DirectionEnum currentDirection, DirectionEnum nextDirection, out bool existsAlternative, bool forceAlternative)
 	{
-		DirectionComparisonEnum directionComparison = GameDataHelper.CompareDirection(currentDirection, nextDirection);
-		if (directionComparison == DirectionComparisonEnum.Same || directionComparison == DirectionComparisonEnum.Reverse)
+		DirectionComparisonEnum comparison = GameDataHelper.CompareDirection(currentDirection, nextDirection);
+		if (comparison == DirectionComparisonEnum.Same || comparison == DirectionComparisonEnum.Reverse)
 		{
 			return base.GetTransformationToGoToNextDirection(currentDirection, nextDirection, out existsAlternative, forceAlternative);
 		}
@@ -53,7 +53,7 @@ public class PathFinding1x2BaseBehaviour : PathFindingBaseBehaviour
 			counterClockWiseOffset = new TileCoordinates(NextDirRotationFactor, 1 - rotationFactor);
 			break;
 		}
-		if (directionComparison == DirectionComparisonEnum.ClockWise)
+		if (comparison == DirectionComparisonEnum.ClockWise)
 		{
 			return clockWiseOffset;
 		}
