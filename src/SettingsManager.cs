@@ -55,12 +55,12 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         // The coroutine's first step runs before the lines below, so a due upgrade can be applied
         // before the saved level is, and is then overwritten by that call.
         StartCoroutine(TryToImproveQuality());
-        MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateAudioSettings();
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings();
+        Instance.SetSettingsQualityLevel(_currentQualityLevel);
+        Instance.UpdateAudioSettings();
+        Instance.UpdateQualitySettings();
         // Without this, _timeleft starts at 0 and the first frame closes an interval of a single
         // frame.
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetAutoSettings();
+        Instance.ResetAutoSettings();
         if (UserDataManager.UserPreferences.IsFullscreen)
         {
             SwitchToFullscreenMode();
@@ -147,7 +147,7 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         // Interval ended - start new interval
         if (_timeleft <= 0.0)
         {
-            MonoBehaviourSingleton<SettingsManager>.Instance.StartNewInterval();
+            Instance.StartNewInterval();
         }
     }
 
@@ -155,11 +155,11 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
     {
         // _frames is at least 1 here because Update increments it before this is called.
         _currentFrameRate = _accum / _frames;
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetTimeLeft();
+        Instance.ResetTimeLeft();
         _accum = 0f;
         _frames = 0;
 
-        MonoBehaviourSingleton<SettingsManager>.Instance.AdaptSettings();
+        Instance.AdaptSettings();
     }
 
     private void ResetTimeLeft()
@@ -175,8 +175,8 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
     private void ResetAutoSettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetTimeLeft();
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+        Instance.ResetTimeLeft();
+        Instance.ResetQualityDowngradeTimer();
     }
 
     private void ResetQualityDowngradeTimer()
@@ -198,11 +198,11 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
             if (_secondsBeforeDecreasingQuality < 0)
             {
                 //quality level is decreased:
-                MonoBehaviourSingleton<SettingsManager>.Instance.ChangeQuality(true);
+                Instance.ChangeQuality(true);
             }
             return;
         }
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+        Instance.ResetQualityDowngradeTimer();
     }
 
     /// <summary>
@@ -222,8 +222,8 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         }
         if (formerQualityLevel != _currentQualityLevel)
         {
-            MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
-            MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+            Instance.SetSettingsQualityLevel(_currentQualityLevel);
+            Instance.ResetQualityDowngradeTimer();
             UserDataManager.SaveUserPreferences();
         }
     }
@@ -245,7 +245,7 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         UserDataManager.UserPreferences.AreWaterEffectsEnabled = level >= MAX_QUALITY_LEVEL - 1;
         UserDataManager.UserPreferences.AreEnvironementEffectsEnabled = level >= MAX_QUALITY_LEVEL - 2;
 
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings();
+        Instance.UpdateQualitySettings();
 
         // Stores _currentQualityLevel rather than the argument; they match for every call in this
         // class.
@@ -267,7 +267,7 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
     public void UpdateQualitySettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings(UserDataManager.UserPreferences.AreVignetteAndBlurEffectsEnabled,
+        Instance.UpdateQualitySettings(UserDataManager.UserPreferences.AreVignetteAndBlurEffectsEnabled,
                                                                                UserDataManager.UserPreferences.AreWaterEffectsEnabled,
                                                                                UserDataManager.UserPreferences.AreEnvironementEffectsEnabled);
     }
@@ -299,7 +299,7 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
     public void UpdateAudioSettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateAudioSettings(UserDataManager.UserPreferences.MusicVolume, UserDataManager.UserPreferences.AmbienceVolume, UserDataManager.UserPreferences.SoundsVolume);
+        Instance.UpdateAudioSettings(UserDataManager.UserPreferences.MusicVolume, UserDataManager.UserPreferences.AmbienceVolume, UserDataManager.UserPreferences.SoundsVolume);
     }
 
     public void UpdateAudioSettings(float musicVolume, float ambienceVolume, float soundsVolume)
