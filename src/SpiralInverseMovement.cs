@@ -33,9 +33,8 @@ public class SpiralInverseMovement : MonoBehaviour
             // grows again with the opposite sign.
             _distance -= Time.deltaTime * MoveSpeed;
 
-            // The constant converts degrees to radians.
-            float x = _distance * Mathf.Cos(0.0174532925f * _angle);
-            float y = _distance * Mathf.Sin(0.0174532925f * _angle);
+            float x = _distance * Mathf.Cos(Mathf.Deg2Rad * _angle);
+            float y = _distance * Mathf.Sin(Mathf.Deg2Rad * _angle);
             transform.localPosition = new Vector3(x, y, 0);
 
             // This rotation is per frame, not scaled by time, so its speed depends on frame rate.

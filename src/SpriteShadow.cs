@@ -99,7 +99,7 @@ public class SpriteShadow : MonoBehaviour
         {
             // The angle is taken relative to the object's own rotation so the shadow offset stays
             // in a fixed world direction as the object turns.
-            float rad = 0.0174532925f * (angle - transform.rotation.eulerAngles.z);
+            float rad = Mathf.Deg2Rad * (angle - transform.rotation.eulerAngles.z);
             _shadow.transform.localPosition = new Vector3(offset * Mathf.Cos(rad), offset * Mathf.Sin(rad), 0f);
 
             // Shadow alpha follows the source: a source alpha of 0.5 with strength 0.1 gives 0.05.

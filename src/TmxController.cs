@@ -874,10 +874,10 @@ public class TmxController : MonoBehaviourSingleton<TmxController>
         //based on the c angle of an isosceles triangle we take the center of the rectangled triangle (/2) and its hypotenuse as the angle A
         double hypotenus = Math.Sqrt((obj.Width * obj.Width + obj.Height * obj.Height) / 4);
         // The object is treated as a rectangle pivoting on its anchor corner. Half its diagonal,
-        // swung by the rotation (0.0174532924 converts degrees to radians) plus the diagonal's own
+        // swung by the rotation plus the diagonal's own
         // angle, reaches the rectangle's centre. Example: a 64x64 object with no rotation gives a
         // half-diagonal of about 45.25 at 45°, so the centre is x+32, y-32.
-        double angleA = 0.0174532924f * obj.Rotation + Math.Atan(obj.Width / obj.Height);
+        double angleA = Mathf.Deg2Rad * obj.Rotation + Math.Atan(obj.Width / obj.Height);
         // The result is the object's centre in world units, which stays correct whatever the
         // rotation.
         position = ConvertTMXPositionToIGPosition(obj.X + hypotenus * Math.Sin(angleA), obj.Y - hypotenus * Math.Cos(angleA));

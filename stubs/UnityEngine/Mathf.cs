@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public struct Mathf
     {
+        public const float Deg2Rad = (float)(Math.PI / 180.0);
+
         public static float Abs(float f) => Math.Abs(f);
 
         public static float Cos(float f) => (float)Math.Cos(f);
