@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityStandardAssets.ImageEffects;
 using DG.Tweening;
-using MilkshakeFX;
 
 /// <summary>
 /// Monitors frame rate once per interval, lowers quality after a sustained low rate and
