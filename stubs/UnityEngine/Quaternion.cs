@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public struct Quaternion
     {
-        private const float Deg2Rad = (float)(Math.PI / 180.0);
         private const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public float x;
@@ -92,7 +91,7 @@ namespace UnityEngine
 
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
-            float half = degrees * Deg2Rad * 0.5f;
+            float half = degrees * Mathf.Deg2Rad * 0.5f;
             float s = (float)Math.Sin(half);
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
